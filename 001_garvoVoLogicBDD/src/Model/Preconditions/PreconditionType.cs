@@ -1,0 +1,15 @@
+using System;
+
+namespace garvoVo.Logic.BDD.Model.Preconditions
+{
+   [Serializable]
+   public enum PreconditionType
+   {
+      /// <summary>
+      /// Serializable, so renaming or reordering members affects stored data.
+      /// </summary>
+      CanPlantBean,
+      BeanIsFirstInHand,
+      CanGiftBean
+   }
+}

@@ -1,0 +1,26 @@
+namespace BestHTTP.Authentication
+{
+    public sealed class Credentials
+    {
+        public AuthenticationTypes Type { get; private set; }
+
+        public string UserName { get; private set; }
+        public string Password { get; private set; }
+
+        /// <summary>
+        /// The scheme is left as Unknown.
+        /// </summary>
+        public Credentials(string userName, string password) : this(AuthenticationTypes.Unknown, userName, password) { }
+
+        /// <summary>
+        /// Values are stored as given, with no checks, and cannot change afterwards.
+        /// </summary>
+        public Credentials(AuthenticationTypes type, string userName, string password)
+        {
+            this.Type = type;
+
+            this.UserName = userName;
+            this.Password = password;
+        }
+    }
+}
