@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using garvoVo.Logic.BDD.Controller;
 using garvoVo.Logic.BDD.AI.Neural_Network;
-using garvoVo.Logic.BDD.Interfaces;
 using garvoVo.Logic.BDD.Model;
 using garvoVo.BaseLogic.Tools;
 
@@ -1107,7 +1106,7 @@ namespace garvoVo.Logic.BDD.AI
 
             int penalty = -8 - 8 * finalBeanscore;
             penalty *= 3 - difficultyLevel;
-            if (finalBeanscore == 4 || (finalBeanscore == 3 && beanType == BeanType.TypeCoffee))
+            if (finalBeanscore == 4 || (finalBeanscore == 3 && beanType == BeanType.GardenBean))
                 penalty = 0;
             int bohnusScore = bohnusDistanceFactor(player, fieldIndex, -1);
             if (bohnusScore == 1)

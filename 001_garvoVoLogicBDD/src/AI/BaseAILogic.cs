@@ -202,7 +202,7 @@ namespace garvoVo.Logic.BDD.AI
 		/// </summary>
 		public static int cardsNeededToCompleteBohnus(
 			uint bohnusStream, uint fieldStream,
-			int bohnusLength, int fieldLength, BeanType lastBeanType, ref bool nextCardHigher)
+			int bohnusLength, int fieldLength, BeanType lastBeanType, out bool nextCardHigher)
 		{
 			// An empty field can match nothing, so every card of the pattern is still needed.
 			if (fieldLength == 0)

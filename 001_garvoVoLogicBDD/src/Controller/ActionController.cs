@@ -1,12 +1,10 @@
 namespace garvoVo.Logic.BDD.Controller {
     using garvoVo.Logic.BDD.Model;
     using garvoVo.Logic.BDD.Model.Preconditions;
-    using garvoVo.Logic.BDD.Model.Effects;
     using System.Collections.Generic;
     using System;
     using System.Linq;
     using garvoVo.Logic.BDD.Model.Actions;
-    using garvoVo.Logic.BDD.Model.Containers;
 
     /// <summary>
     /// Controller processing the game logic.

@@ -5,6 +5,11 @@ using garvoVo.BaseLogic;
 using garvoVo.Logic.BDD.Messages.Signals;
 using garvoVo.Logic.BDD.Model;
 using garvoVo.Logic.BDD.Model.Actions;
+using BaseController = garvoVo.BaseLogic.BaseController;
+using BaseModel = garvoVo.BaseLogic.BaseModel;
+using MatchMaking = garvoVo.BaseLogic.MatchMaking;
+using Social = garvoVo.BaseLogic.Social;
+using Tools = garvoVo.BaseLogic.Tools;
 
 namespace garvoVo.Logic.BDD.Controller
 {
@@ -444,7 +449,7 @@ namespace garvoVo.Logic.BDD.Controller
 
         public static void AiTakeOver(Game game, Guid userId, IBDDMessageManager mm)
         {
-            throw new NotImplementedException();
+            game.Players[userId].IsAI = true;
         }
 
         public Tools.TypeSwitch CreateServerEndTurnTypeSwitch<TMessageManager>(Game game,
