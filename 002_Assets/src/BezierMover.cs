@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Assets.Scripts.GameScreen;
-using Assets.Scripts.GameScreen.Views;
 using System.Collections.Generic;
 
 

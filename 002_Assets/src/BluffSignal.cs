@@ -1,4 +1,3 @@
-using ModelShark;
 using Promises;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using garvoVo.Logic.BDD.Model;
-using DG.Tweening;
 using Promises;
 using UnityEngine;
 using _GarvoVoLibs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using garvoVo.Logic.BDD.Model;
-using DG.Tweening;
 
 /// <summary>
 /// One card in the discard panel; Init on the panel sets Index and Active.

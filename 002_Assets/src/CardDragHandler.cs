@@ -174,7 +174,7 @@ public class CardDragHandler : MonoBehaviour,
             .localEulerAngles(targetAngles)
         );
         SoundManager.Instance.Play("CardPickup");
-        if( carrier.Data.GamePhase == GamePhase.Actions )
+        if( carrier.Data.GamePhase == GamePhase.GiftPlantingPhase )
         {
             // With two local players, the current player's field is found by sorted-guid order and
             // the opponent's field is disabled. With one local player, field 0 is the local

@@ -115,9 +115,9 @@ public class CardDropHandler : MonoBehaviour,
             // and step 25 with a given bean on slot 0, 2 or -1. Any other drop is ignored.
             if( (MainGameScreenManager.Instance.TutorialStep!=8 || Index!=0) &&
                 (MainGameScreenManager.Instance.TutorialStep!=11 || Index!=1) &&
-                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!=0 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.Safe) &&
-                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!=2 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.FriendS) &&
-                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!= -1 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.Sale) ){
+                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!=0 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.GardenBean) &&
+                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!=2 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.BlueBean) &&
+                (MainGameScreenManager.Instance.TutorialStep!=25 || Index!= -1 || game.GiftsToPlace[game.CurrentPlayer][CardDragHandler.draggedObject.CardIndex] != BeanType.ChiliBean) ){
                 //wrong slot dropped, cancel drop
                 return;
             }
@@ -133,17 +133,17 @@ public class CardDropHandler : MonoBehaviour,
             if( !CardDragHandler.draggedObject.GetDragSuccess() )
                 return;
             CardDragHandler.draggedObject.DragTriggerDir = DragTriggerDir.None;
-            if( game.GamePhase == GamePhase.Planting ){
+            if( game.GamePhase == GamePhase.HandPlantingPhase ){
                 Manager.HandPlantingFieldClicked(Index);
             } else
-            if( game.GamePhase == GamePhase.Actions ){
+            if( game.GamePhase == GamePhase.GiftPlantingPhase ){
                 int cardIndex = CardDragHandler.draggedObject.CardIndex;
                 MessageManager.Instance.RequestCompleteInteger2( game.CurrentPlayer, cardIndex, Index );
                 if( Index == -1 ){
                     GiftsToPlaceManager.Instance.Discard(CardDragHandler.draggedObject.gameObject);
                 }
             } else
-            if( game.GamePhase == GamePhase.ActionsConfirmation && GiftDrop ){
+            if( game.GamePhase == GamePhase.GiftingPhase && GiftDrop ){
                 int cardIndex = CardDragHandler.draggedObject.LastIndex;
                 bool fromHand = CardDragHandler.draggedObject.HandCard;
                 // The source panel is rearranged before the gift request is sent, so that the
@@ -162,7 +162,7 @@ public class CardDropHandler : MonoBehaviour,
                 CardDragHandler.draggedObject.SetGiftMarker(true);
                 CardDragHandler.draggedObject.DragTriggerDir = DragTriggerDir.None;
             } else
-            if( game.GamePhase == GamePhase.BonusExchange ){
+            if( game.GamePhase == GamePhase.DrawPhase ){
                 Db.Log("DROP Stuff!!!!!! "+game.GamePhase);
                 GiftsToPlaceManager.Instance.CompleteBohnusDiscard().Done( ()=>{
                     MessageManager.Instance.RequestCompleteInteger( GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer, CardDragHandler.draggedObject.CardIndex );

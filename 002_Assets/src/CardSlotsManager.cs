@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.BDD.Model;
-using Go;
 using Promises;
 using UnityEngine;
 
@@ -67,7 +66,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
                 // with fewer than two cards planted.
                 bool active = i == 0 &&
                               gameData.LocalPlayers.Contains(gameData.Data.CurrentPlayer) &&
-                              gameData.Data.GamePhase == GamePhase.Plant &&
+                              gameData.Data.GamePhase == GamePhase.HandPlantingPhase &&
                               gameData.Data.CardsPlanted < 2;
 
                 AddCard(
@@ -84,7 +83,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
             ResetCards();
             if (ActiveCardSlot.childCount > 0 &&
                 gameData.LocalPlayers.Contains(gameData.Data.CurrentPlayer) &&
-                gameData.Data.GamePhase == GamePhase.Plant &&
+                gameData.Data.GamePhase == GamePhase.HandPlantingPhase &&
                 gameData.Data.CardsPlanted < 2)
             {
                 // The last child is the front card, because each card is inserted as first

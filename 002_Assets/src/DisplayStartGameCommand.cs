@@ -1,8 +1,6 @@
 using System;
 using garvoVo.BaseLogic;
-using DictionaryExtension;
 using System.Collections.Generic;
-using garvoVo.BaseLogic.Enums;
 using garvoVo.Logic.BDD.Model;
 using garvoVo.Logic.BDD.Controller;
 using garvoVo.BaseLogic.BaseModel;

@@ -3,7 +3,6 @@ using ChaosLogic.Util;
 using garvoVo.Logic.BDD.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using System.Linq;
 using Promises;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
@@ -73,7 +72,8 @@ public class EndGamePlayerInfo : MonoBehaviour
 		// Each Setup call adds one more listener, so calling it twice opens the profile twice per
 		// click.
 		ProfileButton.onClick.AddListener(()=>{
-			MainGameScreenManager.Instance.ShowSmallProfile(GameHolder.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(player.Id));
+			zfMonoBehaviourSingleton<SmallProfileManager>._.Init(GameHolder.Instance.GetCurrentGameData().AiPlayers.Contains(player.Id), GameHolder.Instance.GetCurrentGameData().IsLocal, player.Id, player.Name, player.ImageUrl, player.Id == zfMonoBehaviourSingleton<AccountInformationHolder>._.Id, true, false);
+			zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("EnterSmallProfile");
 		});
 
 		// The cross starts hidden at zero scale and Lost grows it to full size.

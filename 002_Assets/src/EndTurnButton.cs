@@ -1,11 +1,9 @@
 using Assets.Scripts.Commands;
 using Assets.Scripts.GameScreen;
-using ValterenTools.Util;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.BDD.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using _GarvoVoLibs;
 
 /// <summary>

@@ -176,7 +176,7 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 			// The selected button is snapped to the neutral position first so it visibly animates
 			// into its state.
 			if (isSelectedButton && enablebuttons) {
-				GiftButtons [i].SetPosition (0, isSelectedButton);
+				GiftButtons [i].SetPosition (0, isSelectedButton, false);
 				GiftButtons [i].AnimatePosition (buttonState, isSelectedButton, buttonState == 0 && enablebuttons);
 			} else {
 				GiftButtons [i].SetPosition (buttonState, isSelectedButton, (buttonState == 0 && enablebuttons));

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using garvoVo.Logic.BDD.Model;
-using garvoVoCore.Script.UI.Tweener;
 using Promises;
 using _GarvoVoLibs;
 using Assets.Scripts.GameScreen;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using garvoVo.Logic.BDD.Model;
 using I2.Loc;
-using OneSignalPush.MiniJSON;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using Assets.Scripts.BDDHubs;
 

@@ -5,7 +5,6 @@ using garvoVo.Logic.BDD.Model;
 using Promises;
 using garvoVo.Logic.BDD.Controller;
 using System;
-using garvoVo.Logic.BDD.Players;
 using _GarvoVoLibs;
 
 /// <summary>
@@ -186,7 +185,7 @@ public class PlantingFieldManager : MonoBehaviour
         playerId = playerID;
     }
 
-    public void HandPlantingInteraction(Player player, BeanType cardType = BeanType.NOBEAN)
+    public void HandPlantingInteraction(Player player, BeanType cardType = BeanType.None)
     {
         var currentGame = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 
@@ -196,7 +195,7 @@ public class PlantingFieldManager : MonoBehaviour
         if (player.Hand.Count > 0)
         {
             playCard = player.Hand[0];
-            if (cardType != BeanType.NOBEAN)
+            if (cardType != BeanType.None)
                 playCard = cardType;
         }
         SetupPlayer(player.Id);
@@ -276,8 +275,8 @@ public class PlantingFieldManager : MonoBehaviour
     public bool EvaluateFieldClicked(int index)
     {
         // Fields can only be evaluated in the hand-planting or main phase.
-        if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.HandPlanting &&
-            zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.MainPhase)
+        if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.HandPlantingPhase &&
+            zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.GiftPlantingPhase)
         {
             return false;
         }

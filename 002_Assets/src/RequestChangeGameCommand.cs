@@ -6,7 +6,6 @@ using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 using garvoVo.Logic.BDD.Messages;
 using garvoVo.Logic.BDD.Messages.Signals;
 using garvoVo.Logic.BDD.Model;
-using garvoVo.Logic.BDD.Model.EventArguments;
 using System;
 using Assets.Scripts;
 using UnityEngine;

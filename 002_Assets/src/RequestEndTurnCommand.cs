@@ -7,7 +7,6 @@ using garvoVo.Logic.BDD.Model;
 using Promises;
 using Assets.Scripts.Commands;
 using Assets.Scripts.Commands.Requests;
-using Assets.Scripts.Models;
 
 /// <summary>
 /// Ends the turn; online it sends every queued choice in one EndTurn signal.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ModelShark;
 using UnityEngine.UI;
 using I2.Loc;
 

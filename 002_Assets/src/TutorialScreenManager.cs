@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using I2.Loc;
 using Assets.Scripts.GameScreen;
 

@@ -6,23 +6,16 @@ using Assets._GarvoVoLibs.Net;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Shared;
 using GalleLix.Util;
-using garvoVo.BaseLogic.Constants;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Loading;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Logging;
-using garvoVo.BaseLogic.Profile;
 using garvoVo.Logic.BDD.AI;
 using garvoVo.Logic.BDD.Controller;
 using garvoVo.Logic.BDD.Model;
 using garvoVo.Logic.BDD.Model.Actions;
-using garvoVo.Logic.BDD.Model.Utils;
-using HedgehogTeam.EasyTouch;
 using I2.Loc;
 using Promises;
 using UnityEngine;
 using UnifiedIO;
-using UnifiedLogic.Constants;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.GameScreen
@@ -899,16 +892,16 @@ namespace Assets.Scripts.GameScreen
 				{
 					switch (this.LastStadium.RoundDescription.ActionToComplete.Type)
 					{
-						case ActionType.AcceptGiftAction:
+						case ActionType.AcceptGift:
 							zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionAcceptGift(LastStadium.CurrentPlayer, ((AcceptGiftAction)LastStadium.RoundDescription.ActionToComplete).CardType, true);
 							break;
-						case ActionType.InitiateGiftingAction:
+						case ActionType.ChooseCardToGift:
 							zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionGiftingPhase(LastStadium.CurrentPlayer, true);
 							break;
-						case ActionType.ChooseExactCardToGiftAction:
+						case ActionType.ChooseExactCardToGift:
 							zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionChooseExactCardToGift(LastStadium.CurrentPlayer, ((ChooseExactCardToGiftAction)LastStadium.RoundDescription.ActionToComplete).CardType, true);
 							break;
-						case ActionType.GiftPlantingAction:
+						case ActionType.PlantBeanFromGift:
 							zfMonoBehaviourSingleton<GiftsToPlaceManager>.Instance.lastPlacingPlayer = Guid.Empty;
 							zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionGiftPlantingPhase(LastStadium.CurrentPlayer, LastStadium.GiftsToPlace[LastStadium.CurrentPlayer], true);
 							break;
@@ -916,7 +909,7 @@ namespace Assets.Scripts.GameScreen
 				}
 				else
 				{
-					if (this.LastStadium.GamePhase == GamePhase.PlantingPhase)
+					if (this.LastStadium.GamePhase == GamePhase.HandPlantingPhase)
 					{
 						zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionHandPlantingPhase(LastStadium.CurrentPlayer, true);
 					}

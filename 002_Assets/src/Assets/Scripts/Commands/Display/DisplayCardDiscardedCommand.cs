@@ -31,7 +31,7 @@ namespace Assets.Scripts.Commands.Display
             }
             else
             {
-                _GarvoVoLibs.Db.Log("Place card into Discard");
+                global::_GarvoVoLibs.Db.Log("Place card into Discard");
                 GiftsToPlaceManager.Instance.AddGiftToDiscard(cardType, playerId).Done(() => deferred.Resolve());
             }
 

@@ -29,13 +29,13 @@ namespace Assets.Scripts.Commands.Display
 
             if (gameData.LocalPlayers.Contains(playerId))
             {
-                _GarvoVoLibs.Db.Log("Place local card");
+                global::_GarvoVoLibs.Db.Log("Place local card");
                 MainGameScreenManager.Instance.UpdateHand();
                 deferred.Resolve();
             }
-            else if (gameData.Data.GamePhase == GamePhase.Plant)
+            else if (gameData.Data.GamePhase == GamePhase.HandPlantingPhase)
             {
-                _GarvoVoLibs.Db.Log("Place card from Hand");
+                global::_GarvoVoLibs.Db.Log("Place card from Hand");
                 // Index 1 is taken as the remote player's field.
                 var remotePlayerField = MainGameScreenManager.Instance.PlantingFieldManagers[1];
                 remotePlayerField.AddRemoteCardToField(cardType, fieldIndex).Done(delegate
@@ -44,9 +44,9 @@ namespace Assets.Scripts.Commands.Display
                                                                                       deferred.Resolve();
                                                                                   });
             }
-            else if (gameData.Data.GamePhase == GamePhase.Gifts)
+            else if (gameData.Data.GamePhase == GamePhase.GiftPlantingPhase)
             {
-                _GarvoVoLibs.Db.Log("Place card from Gifts");
+                global::_GarvoVoLibs.Db.Log("Place card from Gifts");
                 GiftsToPlaceManager.Instance.AddGiftToField(cardType, fieldIndex, playerId).Done(delegate
                                                                                                  {
                                                                                                      MainGameScreenManager.Instance.UpdateHand();

@@ -50,7 +50,7 @@ namespace Assets.Scripts.Commands.Display
             // Local co-op means a TWO_ON_ONE game with more than one local player. In that case
             // the banner is shown in every phase, not only in PLANTING_PHASE_1.
             bool isLocal = data.Data.MetaGameInfos.GameType ==
-                           garvoVo.BaseLogic.BaseModel.GameType.TWO_ON_ONE
+                           garvoVo.BaseLogic.BaseModel.GameType.TWOPLAYERSAMEDEVICE
                            && data.LocalPlayers.Count > 1;
 
             if (isLocal)
@@ -59,7 +59,7 @@ namespace Assets.Scripts.Commands.Display
                 NewTurnOverlay.Instance.NewTurn(
                     id != data.Data.CurrentPlayer,
                     data.Data.Players[data.Data.CurrentPlayer], 
-                    isCoop:true).Done(() =>
+                    true, false).Done(() =>
                     {
                         def.Resolve();
                     });
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Commands.Display
 
             // LastPlayerId is updated even in the tutorial, so a later command for the same player
             // is still skipped.
-            if (data.Data.GamePhase == GamePhase.PLANTING_PHASE_1)
+            if (data.Data.GamePhase == GamePhase.HandPlantingPhase)
             {
                 LastPlayerId = data.Data.CurrentPlayer;
                 if (MainGameScreenManager.Instance.InTutorial)
@@ -80,7 +80,7 @@ namespace Assets.Scripts.Commands.Display
 
                 NewTurnOverlay.Instance.NewTurn(
                     id != data.Data.CurrentPlayer,
-                    data.Data.Players[data.Data.CurrentPlayer]).Done(() =>
+                    data.Data.Players[data.Data.CurrentPlayer], false, false).Done(() =>
                     {
                         def.Resolve();
                     });

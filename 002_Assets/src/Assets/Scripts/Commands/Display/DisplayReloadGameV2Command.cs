@@ -51,9 +51,9 @@ namespace Assets.Scripts.Commands.Display
                 (BDDAdditionalData)game.NetworkGameInfos.AdditionalGameData;
 
             Game game2 = GameLogicController.CreateNewGame(
-                addData.GameType, addData.GameId, 
-                addData.TurnTimeInMinutes, 
-                addData.SortedPlayerNamePairs, 
+                game.MetaGameInfos.GameType, game.Id, 
+                (int)game.MetaGameInfos.TimeForTurn.TotalMinutes, 
+                game.PlayerGuidsSorted.Select(id => new garvoVo.BaseLogic.MatchMaking.PlayerIdNamePic { Id = id, Name = game.Players[id].Name, ImageUrl = game.Players[id].ImageUrl }).ToList(), 
                 addData.RandomSeed);
 
             return game2;
@@ -104,7 +104,7 @@ namespace Assets.Scripts.Commands.Display
             zfTransitionQueueManager.Instance.Play("PlayStart");
             // Resume order matters: game over is checked first, then any action still pending, and
             // finally the hand-planting phase.
-            if (this.game.GamePhase == GamePhase.GAME_OVER)
+            if (this.game.GamePhase == GamePhase.EndPhase)
             {
                 MessageManager.Instance.DisplayEndGame(
                     this.game.MetaGameInfos.WinnerId);
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Commands.Display
                     // produces null and then a NullReferenceException. The true arguments are
                     // passed straight to the MessageManager methods.
                     case garvoVo.Logic.BDD.Model.Actions.ActionType
-                        .ACCEPT_GIFT:
+                        .AcceptGift:
                         MessageManager.Instance.InteractionAcceptGift(
                             this.game.CurrentPlayer,
                             (this.game.RoundDescription.ActionToComplete
@@ -128,12 +128,12 @@ namespace Assets.Scripts.Commands.Display
                             true);
                         break;
                     case garvoVo.Logic.BDD.Model.Actions.ActionType
-                        .GIVE_GIFT:
+                        .ChooseCardToGift:
                         MessageManager.Instance.InteractionGiftingPhase(
                             this.game.CurrentPlayer, true);
                         break;
                     case garvoVo.Logic.BDD.Model.Actions.ActionType
-                        .GIFT_TO_CHOOSE_IF_NONE_THERE_GIVE:
+                        .ChooseExactCardToGift:
                         MessageManager.Instance
                             .InteractionChooseExactCardToGift(
                                 this.game.CurrentPlayer,
@@ -143,7 +143,7 @@ namespace Assets.Scripts.Commands.Display
                                  true);
                         break;
                     case garvoVo.Logic.BDD.Model.Actions.ActionType
-                        .PLACE_GIFT:
+                        .PlantBeanFromGift:
                         GiftsToPlaceManager.Instance.lastPlacingPlayer 
                             = Guid.Empty;
                         MessageManager.Instance
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Commands.Display
                                 [this.game.CurrentPlayer], true);
                         break;
                     case garvoVo.Logic.BDD.Model.Actions.ActionType
-                        .DISCARD_BONUS:
+                        .DiscardBohnus:
                         MessageManager.Instance.InteractionDiscardBohnus(
                             this.game.CurrentPlayer);
                         break;
@@ -166,7 +166,7 @@ namespace Assets.Scripts.Commands.Display
                 }
                 }
                 else if (this.game.GamePhase == GamePhase
-                    .PLANTING_PHASE_1)
+                    .HandPlantingPhase)
                 {
                     MessageManager.Instance
                             .InteractionHandPlantingPhase(
@@ -184,7 +184,7 @@ namespace Assets.Scripts.Commands.Display
         {
             // Scores are initialised before the end screen is shown, then the "Exit" transition
             // runs.
-            ScoresManager.Instance.Init(this.game, true);
+            MainGameScreenManager.Instance.InitData();
             MainGameScreenManager.Instance.DisplayEndGame();
             MainGameScreenManager.Instance.MenuTweener.StartTransition(
                 "Exit", null);

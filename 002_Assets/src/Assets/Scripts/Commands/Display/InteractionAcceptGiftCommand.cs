@@ -65,7 +65,7 @@ namespace Assets.Scripts.Commands.Display
 
                 int playerIndex = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
                 // The AI answers through MessageManager, and the returned Player is not used here.
-                Player p = AIHolder.Instance.SelectedAI(playerIndex, GameHolder.Instance.GetCurrentGameData().Data).AI.DoAcceptGift(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId, offeredType);
+                AIHolder.Instance.SelectedAI(playerIndex, GameHolder.Instance.GetCurrentGameData().Data).AI.DoAcceptGift(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId, offeredType);
                 def.Resolve();
             }
             else if (gameData.LocalPlayers.Contains(this.playerId))

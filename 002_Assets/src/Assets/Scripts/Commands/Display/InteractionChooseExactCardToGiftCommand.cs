@@ -44,7 +44,7 @@ namespace Assets.Scripts.Commands.Display
             if ((gameData.IsLocal && gameData.AiPlayers.Contains(this.playerId)) || (AIHolder.Instance.AlwaysAI && gameData.LocalPlayers.Contains(this.playerId)))
             {
                 int index = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
-                Player p = AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoChooseExactCardToGift(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId, this.cardType);
+                AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoChooseExactCardToGift(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId, this.cardType);
             }
 
             // The steps are chained: HUD update, hide the panel, then the select-gift phase. The

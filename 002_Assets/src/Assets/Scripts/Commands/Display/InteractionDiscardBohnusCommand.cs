@@ -36,7 +36,7 @@ namespace Assets.Scripts.Commands.Display
             if ((gameData.IsLocal && gameData.AiPlayers.Contains(this.playerId)) || (AIHolder.Instance.AlwaysAI && gameData.LocalPlayers.Contains(this.playerId)))
             {
                 int index = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
-                Player p = AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoDiscardBohnus(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
+                AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoDiscardBohnus(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
                 def.Resolve();
             }
             else if (gameData.LocalPlayers.Contains(this.playerId))

@@ -36,7 +36,7 @@ namespace Assets.Scripts.Commands.Display
                     return def.Promise();
                 }
                 int index = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
-                garvoVo.Logic.BDD.Model.Player p = AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoEndTurn(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
+                AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoEndTurn(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
                 def.Resolve();
             }
             else

@@ -62,7 +62,7 @@ namespace Assets.Scripts.Commands.Display
             {
                 MainGameScreenManager.Instance.UpdateHUDInfos();
                 int index = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
-                Player p = AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoGiftPlantingPhase(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
+                AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoGiftPlantingPhase(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
             }
             else if (gameData.LocalPlayers.Contains(this.playerId))
 			{

@@ -51,7 +51,7 @@ namespace Assets.Scripts.Commands.Display
 
                 global::_GarvoVoLibs.Db.Log("GIFTING PHASE AI", null);
                 int index = gameData.Data.PlayerGuidsSorted.IndexOf(this.playerId);
-                garvoVo.Logic.BDD.Model.Player p = AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoGiftingPhase(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
+                AIHolder.Instance.SelectedAI(index, GameHolder.Instance.GetCurrentGameData().Data).AI.DoGiftingPhase(GameHolder.Instance.GetCurrentGameData().Data, MessageManager.Instance, this.playerId);
                 def.Resolve();
             }
             else if (gameData.LocalPlayers.Contains(this.playerId))

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Commands.Display
 					if (game.LocalPlayers.Count == 2)
 					{
 
-						MainGameScreenManager.Instance.PlantingFieldManagers[game.Data.PlayerGuidsSorted.IndexOf(playerId)].HandPlantingInteraction(game.Data.Players[playerId],BeanType.Hand);
+						MainGameScreenManager.Instance.PlantingFieldManagers[game.Data.PlayerGuidsSorted.IndexOf(playerId)].HandPlantingInteraction(game.Data.Players[playerId],BeanType.None);
 						Guid opponent = game.Data.PlayerOneID;
 						if(opponent == playerId)
 						{
@@ -67,7 +67,7 @@ namespace Assets.Scripts.Commands.Display
 					}
 					else if(game.LocalPlayers.Count == 1)
 					{
-						MainGameScreenManager.Instance.PlantingFieldManagers[0].HandPlantingInteraction(game.Data.Players[playerId],BeanType.Hand);
+						MainGameScreenManager.Instance.PlantingFieldManagers[0].HandPlantingInteraction(game.Data.Players[playerId],BeanType.None);
 						MainGameScreenManager.Instance.PlantingFieldManagers[1].DisableHandPlant();
 					}
 					// End turn is only allowed once at least one card is planted; otherwise the

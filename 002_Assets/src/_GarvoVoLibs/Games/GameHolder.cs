@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using garvoVo.Logic.BDD.Model;
+
+/// <summary>
+/// A game as this client holds it: its data, whether it runs on this device only, and which
+/// players the AI moves and which are played here.
+/// </summary>
+public class GameData<TGame, TPlayer, TStats>
+{
+    public TGame Data { get; set; }
+    public bool IsLocal { get; set; }
+    public List<Guid> AiPlayers { get; set; } = new List<Guid>();
+    public List<Guid> LocalPlayers { get; set; } = new List<Guid>();
+}
+
+/// <summary>
+/// The games this client holds, by id, and the one on screen (Guid.Empty while the menu is
+/// open).
+/// </summary>
+public class GameHolderBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<GameHolderBase<TGame, TPlayer, TStats>>
+{
+    private readonly Dictionary<Guid, GameData<TGame, TPlayer, TStats>> games = new Dictionary<Guid, GameData<TGame, TPlayer, TStats>>();
+
+    public Dictionary<Guid, GameData<TGame, TPlayer, TStats>> Games
+    {
+        get { return games; }
+    }
+
+    public Guid CurrentGameGuid { get; set; }
+
+    /// <summary>
+    /// The game on screen; null when there is none.
+    /// </summary>
+    public GameData<TGame, TPlayer, TStats> GetCurrentGameData()
+    {
+        GameData<TGame, TPlayer, TStats> data;
+        return games.TryGetValue(CurrentGameGuid, out data) ? data : null;
+    }
+}
+
+/// <summary>
+/// This game's holder.
+/// </summary>
+public class GameHolder : GameHolderBase<Game, Player, Statistics>
+{
+}

@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.Logic.BDD.Model;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The menu: its main panel (new games: against the AI, or two players on one device) and the
+/// list of running games. The game's own menu adds its setup, the data a new game carries and
+/// the analytics of a started game.
+/// </summary>
+public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStats>>
+    where TGame : IBaseGameBase
+{
+    public GameObject MainPanel;
+    public GameObject RunningPanel;
+    public Text RunningGamesList;
+    public int TurnTimeMinutes = 60;
+    public string AIName = "AI";
+    public string SecondPlayerName = "Player 2";
+
+    protected abstract void AdditionalSetup();
+
+    protected abstract IAdditionalGameData CreateAdditionalGameData(bool stripped);
+
+    protected abstract void LocalOrCustomGameStartedAnalytics(IAdditionalGameData addData, GameType gameType);
+
+    /// <summary>
+    /// The menu is up (after the intro or a game): the main panel, or with false the caller goes
+    /// on to another panel.
+    /// </summary>
+    public void FullyLoaded(bool showMain)
+    {
+        zfMonoBehaviourSingleton<TopPanelManager>.Instance.ChangeState(GameState.InMenu);
+        MonoBehaviourSingleton<SoundManager>.Instance.Play("Theme");
+        AdditionalSetup();
+        var tutorialMenu = zfMonoBehaviourSingleton<TutorialMenuManager>.Instance;
+        if (tutorialMenu != null)
+        {
+            tutorialMenu.Init();
+        }
+        if (showMain)
+        {
+            ShowPanel(true);
+        }
+    }
+
+    public void PlayClicked()
+    {
+        MonoBehaviourSingleton<SoundManager>.Instance.Play("Click");
+        ShowPanel(true);
+    }
+
+    public void RunningClicked()
+    {
+        ShowPanel(false);
+    }
+
+    /// <summary>
+    /// A game changed while the menu is open: its entry in the running games is shown anew.
+    /// </summary>
+    public void UpdateGame(Guid gameId)
+    {
+        var lines = new List<string>();
+        foreach (var game in GameHolderBase<TGame, TPlayer, TStats>.Instance.Games.Values)
+        {
+            lines.Add(game.Data.Id + (game.Data.MetaGameInfos.GameEnded ? " ended" : " running"));
+        }
+        RunningGamesList.text = string.Join("\n", lines.ToArray());
+    }
+
+    /// <summary>
+    /// Shows a held game again.
+    /// </summary>
+    public void ReloadGame(TGame game)
+    {
+        GameData<TGame, TPlayer, TStats> data;
+        bool isLocal = GameHolderBase<TGame, TPlayer, TStats>.Instance.Games.TryGetValue(game.Id, out data) && data.IsLocal;
+        zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+        zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", () =>
+        {
+            HidePanels();
+            zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReloadGame((Game)(object)game, isLocal);
+        });
+    }
+
+    /// <summary>
+    /// A game on this device against the AI.
+    /// </summary>
+    public void LocalGameClicked()
+    {
+        StartLocalGame(GameType.BDD, AIName, true);
+    }
+
+    /// <summary>
+    /// A game of two players taking turns on this device.
+    /// </summary>
+    public void SameDeviceGameClicked()
+    {
+        StartLocalGame(GameType.TWOPLAYERSAMEDEVICE, SecondPlayerName, false);
+    }
+
+    private void StartLocalGame(GameType gameType, string opponentName, bool againstAI)
+    {
+        var account = zfMonoBehaviourSingleton<AccountInformationHolder>.Instance;
+        var opponent = new PlayerIdNamePic { Id = Guid.NewGuid(), Name = opponentName, ImageUrl = string.Empty };
+        var players = new List<PlayerIdNamePic>
+        {
+            new PlayerIdNamePic { Id = account.Id, Name = account.Name, ImageUrl = account.ImageUrl },
+            opponent
+        };
+        Guid[] aiPlayers = againstAI ? new[] { opponent.Id } : new Guid[0];
+        Guid[] localPlayers = againstAI ? new[] { account.Id } : new[] { account.Id, opponent.Id };
+        IAdditionalGameData addData = CreateAdditionalGameData(false);
+        LocalOrCustomGameStartedAnalytics(addData, gameType);
+        MonoBehaviourSingleton<SoundManager>.Instance.Stop("Theme");
+        MonoBehaviourSingleton<SoundManager>.Instance.StartPlayingGameMusic();
+        zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", () =>
+        {
+            HidePanels();
+            zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayStartGame(true, gameType, aiPlayers, players, localPlayers,
+                Guid.NewGuid(), TurnTimeMinutes, addData);
+        });
+    }
+
+    // The game screen takes the menu's place.
+    private void HidePanels()
+    {
+        MainPanel.SetActive(false);
+        RunningPanel.SetActive(false);
+    }
+
+    private void ShowPanel(bool main)
+    {
+        MainPanel.SetActive(main);
+        RunningPanel.SetActive(!main);
+        if (!main)
+        {
+            UpdateGame(Guid.Empty);
+        }
+    }
+}
+
+/// <summary>
+/// The intro: after IntroSeconds (or SkipAll) it hands over to the menu, then runs
+/// AfterStartAction once. acceptcontinue is true from then on.
+/// </summary>
+public class IntroManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<IntroManagerBase<TGame, TPlayer, TStats>>
+    where TGame : IBaseGameBase
+{
+    public bool acceptcontinue;
+    public float IntroSeconds = 3f;
+
+    public Action AfterStartAction { get; set; }
+
+    private bool skipping;
+
+    void Start()
+    {
+        Run.After(IntroSeconds, SkipAll);
+    }
+
+    public void SkipAll()
+    {
+        if (skipping)
+        {
+            return;
+        }
+        skipping = true;
+        zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToMenu", () =>
+        {
+            acceptcontinue = true;
+            MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance.FullyLoaded(true);
+            Action after = AfterStartAction;
+            AfterStartAction = null;
+            if (after != null)
+            {
+                after();
+            }
+        });
+    }
+}
+
+/// <summary>
+/// Online play (matchmaking and invitations) of the game; the server stand-in starts no online
+/// games, so there is nothing for it to hold.
+/// </summary>
+public class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<OnlinePlayManagerBase<TGame, TPlayer, TStats>>
+{
+}
+
+/// <summary>
+/// In a game, tells how many other games wait for a move of this device's players.
+/// </summary>
+public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
+{
+    public GameObject Button;
+    public Text Count;
+
+    public void UpdateData()
+    {
+        var holder = GameHolder.Instance;
+        int waiting = holder.Games.Values.Count(g => g.Data.Id != holder.CurrentGameGuid
+            && !g.Data.MetaGameInfos.GameEnded && g.LocalPlayers.Contains(g.Data.CurrentPlayer));
+        Count.text = waiting.ToString();
+        Button.SetActive(waiting > 0);
+    }
+}
