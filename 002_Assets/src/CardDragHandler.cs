@@ -67,9 +67,9 @@ public class CardDragHandler : MonoBehaviour,
             return;
         }
         zfMonoBehaviourSingleton<CardSlotsManager>.Instance.StopPulse();
-		// A second pointer cannot take over while another card is still in any state other than
-		// None. Waiting counts as busy here.
-		if( draggedObject != null && draggedObject.DragState != DragState.None ){
+		// A second pointer cannot take over while another card is still being dragged. Waiting (the
+		// state every drag ends in) does not count as busy.
+		if( draggedObject != null && draggedObject.DragState != DragState.None && draggedObject.DragState != DragState.Waiting ){
 			return;
 		}
 

@@ -26,7 +26,9 @@ public class DisplayStartGameCommand : DisplayStartGameCommandBase<Game, Player,
 	/// </summary>
 	protected override GameData<Game, Player, Statistics> CreateGameData()
 	{
-		Game data = GameLogicController.CreateNewGame(gameType, gameId, turntimeminutes, PlayerIdNamePics);
+		var seeded = additionalGameData as BDDAdditionalData;
+		Game data = seeded == null ? GameLogicController.CreateNewGame(gameType, gameId, turntimeminutes, PlayerIdNamePics)
+			: GameLogicController.CreateNewGame(gameType, gameId, turntimeminutes, PlayerIdNamePics, seeded.RandomSeed);
 		return new GameData<Game, Player, Statistics>
 		{
 			Data = data,

@@ -320,7 +320,9 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 
 		EndTurnButton.instance.Deactivate ();
 
-		GameObject card =  TrashMan.spawn (Prefabholder.Instance.GetCardPrefab ((int)giftType));
+		// The placeholder is a copy of its own, not a pooled card: it loses its drag handler below,
+		// and despawning a copy the pool did not hand out destroys it.
+		GameObject card =  Instantiate (Prefabholder.Instance.GetCardPrefab ((int)giftType));
 		card.transform.SetParent (drop.transform);
 		card.transform.localPosition = new  Vector3 (0, 0, 0);
 		card.transform.localRotation = Quaternion.identity;

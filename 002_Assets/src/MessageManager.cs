@@ -58,7 +58,7 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
 
     public void DisplayRequestEndTurn(Guid playerId)
     {
-        TryDisplay(new DisplayEndTurnCommand(playerId));
+        TryInteraction(new DisplayEndTurnCommand(playerId));
     }
 
     public void DisplayStartTutorial()

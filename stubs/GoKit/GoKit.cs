@@ -23,6 +23,7 @@ public static class Go
     {
         EngineLoop.UpdateHooks += Step;
         EngineLoop.Resetting += tweens.Clear;
+        EngineLoop.PendingHooks += () => tweens.Count > 0;
     }
 
     public static GoTween to(object target, float duration, GoTweenConfig config)

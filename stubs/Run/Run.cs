@@ -15,6 +15,7 @@ public class Run
     {
         EngineLoop.CoroutineHooks += Step;
         EngineLoop.Resetting += pending.Clear;
+        EngineLoop.PendingHooks += () => pending.Count > 0;
     }
 
     private Run(float delay, Action action)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop and Time (UnityEngine): EngineLoop keeps the live objects and,
 // when the host calls Frame, advances the clock and runs Start, Update, tween/timer hooks and coroutines the
-// way Unity would. Not a Unity type; it is the handle the host drives the stand-in with.
+// way Unity would; Idle tells the host when nothing is left on the clock. Not a Unity type; it is the handle
+// the host drives the stand-in with.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +33,9 @@ namespace UnityEngine
         internal static event Action CoroutineHooks;
         internal static event Action Resetting;
 
+        // Stand-in libraries on the same clock tell whether they still have work waiting (tweens, timers).
+        internal static event Func<bool> PendingHooks;
+
         // Live root GameObjects (no parent) in creation order.
         public static IEnumerable<GameObject> Roots
         {
@@ -44,6 +48,30 @@ namespace UnityEngine
                         yield return go;
                     }
                 }
+            }
+        }
+
+        // True when no coroutine, tween or timer waits on the clock: nothing changes until the host hands in
+        // input.
+        public static bool Idle
+        {
+            get
+            {
+                if (coroutines.Count > 0)
+                {
+                    return false;
+                }
+                if (PendingHooks != null)
+                {
+                    foreach (Func<bool> pending in PendingHooks.GetInvocationList())
+                    {
+                        if (pending())
+                        {
+                            return false;
+                        }
+                    }
+                }
+                return true;
             }
         }
 
@@ -94,6 +122,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             Raise(CoroutineHooks);
             Raise(OnFrame);
+            Input.mouseButtonDown = false;
         }
 
         public static void Reset()
@@ -120,6 +149,7 @@ namespace UnityEngine
             Time.deltaTime = 0f;
             Random.source = new System.Random(0);
             Input.mousePosition = Vector3.zero;
+            Input.mouseButtonDown = false;
             PlayerPrefs.values.Clear();
             Application.isQuitRequested = false;
             EventSystems.EventSystem.current = null;

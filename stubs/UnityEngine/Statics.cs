@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's static services (UnityEngine): Debug (prints to the console), Input (nothing
-// is pressed; the host may set mousePosition), PlayerPrefs (in memory for the run), Application, Screen, KeyCode.
+// Stand-in for the Unity engine's static services (UnityEngine): Debug (prints to the console), Input (no key is
+// pressed; the host may set mousePosition and press the pointer for a frame), PlayerPrefs (in memory for the
+// run), Application, Screen, KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -34,9 +35,12 @@ namespace UnityEngine
         // Where the pointer is, in screen pixels; set by the host when it hands drags to the handlers.
         public static Vector3 mousePosition { get; set; }
 
+        // Set by the host for the frame in which the user presses the pointer; EngineLoop.Frame clears it.
+        public static bool mouseButtonDown { get; set; }
+
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && mouseButtonDown;
         }
 
         public static bool GetKeyDown(KeyCode key)

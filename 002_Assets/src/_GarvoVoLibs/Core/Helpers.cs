@@ -54,7 +54,8 @@ public enum DragState
 }
 
 /// <summary>
-/// Which way a card must be moved before it starts dragging.
+/// Which way a card must be moved before it starts dragging. Up (the hand's front card, pulled up
+/// out of the sideways scrolling hand) is the vertical trigger.
 /// </summary>
 public enum DragTriggerDir
 {
@@ -62,7 +63,7 @@ public enum DragTriggerDir
     Both,
     Horizontal,
     Vertical,
-    Up
+    Up = Vertical
 }
 
 /// <summary>

@@ -59,7 +59,7 @@ namespace Assets.Scripts.Commands.Display
                 NewTurnOverlay.Instance.NewTurn(
                     id != data.Data.CurrentPlayer,
                     data.Data.Players[data.Data.CurrentPlayer], 
-                    true, false).Done(() =>
+                    true, true).Done(() =>
                     {
                         def.Resolve();
                     });
