@@ -431,10 +431,14 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 	{
         Db.Log("--- DISCARD ---");
 		// Only one discard is allowed, so the panel drops back from Discard to Enter, and the card
-		// is despawned once that transition ends.
+		// is despawned once that transition ends, unless a redraw has meanwhile taken it back
+		// from the pool for another gift.
 		canDiscard = false;
 		GetComponent<zfUGUITweener>().StartTransition("Enter", () => {
-			TrashMan.despawn(card);
+			if (card.transform.parent == discard)
+			{
+				TrashMan.despawn(card);
+			}
 		});
 	}
 

@@ -184,6 +184,8 @@ namespace BDD.Tests.Host
             Assert.Contains("Canvas/Game/Right/Score \"2\"", screen);
             Assert.Equal(new[] { 4, 2 }, new[] { Me.Coins, Opponent.Coins });
             Assert.Contains(Gifts + "Cards/BlueBean", screen);
+            // The click that called the bluff has ended the turn: the gifts wait to be placed.
+            Assert.Contains("Canvas/Game/EndTurn [button] (disabled)", screen);
         }
 
         [Fact]
@@ -208,6 +210,38 @@ namespace BDD.Tests.Host
             Assert.DoesNotContain(Gifts + "Cards/", screen);
             Assert.Empty(Current.Data.GiftsToPlace[Me.Id]);
             Assert.Equal(BeanType.GreenBean, Current.Data.BeanCardDiscard.Last());
+        }
+
+        [Fact]
+        public void DiscardingOneOfTwoGiftsOfOneBeanLeavesTheOtherToPlace()
+        {
+            string screen = Play(3, LocalGame, "drag " + Hand + "SoyBean " + Field + "0", EndTurn,
+                "click Canvas/Game/GiftPanel/Center/GreenBean", EndTurn,
+                "drag Canvas/Game/GiftPanel/Local/Holder/GreenBean Canvas/Game/GiftPanel/Remote/Drop", EndTurn,
+                "drag " + Gifts + "Cards/ChiliBean#2 " + Gifts + "Discard");
+            Assert.Contains(Gifts + "Cards/ChiliBean", screen);
+            Assert.Equal(new[] { BeanType.ChiliBean }, Current.Data.GiftsToPlace[Me.Id]);
+        }
+
+        [Fact]
+        public void AGameOfTwoPlayersOnOneDeviceEndsWhenTheOtherPlayerPlacesTheLastGift()
+        {
+            Play(1, SameDevice, Continue, "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
+                "click Canvas/Game/GiftPanel/Center/BlueBean", EndTurn, Continue, EndTurn, Continue,
+                "drag Canvas/Game/GiftPanel/Local/Holder/BlueBean Canvas/Game/GiftPanel/Remote/Drop");
+            // The deck has run out: these are the game's last gifts, and Player 2 places the last one.
+            Current.Data.BeanCardDeck.Clear();
+            foreach (string line in new[] { EndTurn, "drag " + Gifts + "Cards/ChiliBean " + Field + "1",
+                "drag " + Gifts + "Cards/GreenBean " + Field + "2", EndTurn, Continue,
+                "drag " + Gifts + "Cards/BlueBean Canvas/Game/Fields/Right/Field0" })
+            {
+                Assert.DoesNotContain("error:", UserInput.Handle(line));
+            }
+            string screen = UserInput.Handle(EndTurn);
+            Assert.DoesNotContain("error:", screen);
+            Assert.Contains("(meanwhile) Canvas/Moving/Burst", screen);
+            Assert.Contains("Canvas/Game/GameOver/Left/Score \"$" + Me.Coins + ".00\"", screen);
+            Assert.Contains("Canvas/Game/GameOver/Quit [button]", screen);
         }
 
         [Fact]

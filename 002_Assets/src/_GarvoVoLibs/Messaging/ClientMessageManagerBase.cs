@@ -55,6 +55,28 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
         }
 
         /// <summary>
+        /// True while a command of the type waits in a queue.
+        /// </summary>
+        public bool Waits<T>() where T : ICommand
+        {
+            foreach (ICommand command in displayQueue)
+            {
+                if (command is T)
+                {
+                    return true;
+                }
+            }
+            foreach (ICommand command in interactionQueue)
+            {
+                if (command is T)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Something to show: it runs once the command running now (if any) and the displays and
         /// requests before it are done, ahead of the waiting interactions.
         /// </summary>

@@ -48,7 +48,12 @@ namespace Assets.Scripts.Commands.Display
                     GiftsToPlaceManager.Instance.Hide();
                     MainGameScreenManager.Instance.UpdateHUDInfos();
                     global::_GarvoVoLibs.Db.Log("xxxxxxxxx End Turn", null);
-                    EndTurnButton.Instance.Activate();
+                    // A called bluff asks for an end of turn that the click calling it has already
+                    // sent: the button stays off while that request waits.
+                    if (!MessageManager.Instance.Waits<RequestEndTurnCommand>() && !MessageManager.Instance.Waits<DisplayEndTurnCommand>())
+                    {
+                        EndTurnButton.Instance.Activate();
+                    }
                 }
 
                 def.Resolve();
