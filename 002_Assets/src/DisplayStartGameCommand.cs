@@ -47,6 +47,7 @@ public class DisplayStartGameCommand : DisplayStartGameCommandBase<Game, Player,
 		GameData<Game, Player, Statistics> gameData = GameHolder.Instance.Games[gameID];
         foreach (Guid guid in gameData.AiPlayers)
         {
+            gameData.Data.Players[guid].IsAI = true;
             AIHolder.Instance.InitAI(gameData.Data.PlayerGuidsSorted.IndexOf(guid), gameData.Data, true);
         }
     }

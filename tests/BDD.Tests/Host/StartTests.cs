@@ -189,6 +189,23 @@ namespace BDD.Tests.Host
         }
 
         [Fact]
+        public void TheAIAskedAboutTheLastTypeOfferedCallsTheBluffAndEndsItsOwnTurn()
+        {
+            Play(1, LocalGame, "drag " + Hand + "GardenBean " + Field + "0", EndTurn);
+            // Every other type has been offered in this gifting phase.
+            foreach (GiftCard card in Current.Data.GiftCards.Where(card => card != Current.Data.GiftCards[(int)BeanType.RedBean]))
+            {
+                card.OfferReceiver = Me.Id;
+            }
+            UserInput.Handle("click Canvas/Game/GiftPanel/Center/RedBean");
+            string screen = UserInput.Handle(EndTurn);
+            Assert.DoesNotContain("error:", screen);
+            Assert.True(Opponent.IsAI);
+            Assert.Contains("Canvas/Game/Left/Score \"2\"", screen);
+            Assert.Equal(GamePhase.GiftPlantingPhase, Current.Data.GamePhase);
+        }
+
+        [Fact]
         public void TheExactCardToGiveIsDraggedToTheOpponentsDrop()
         {
             string screen = Play(1, GiveBlueBean);
