@@ -45,10 +45,11 @@ namespace Host
             Add<ReplayManager>(managers).Controls = Hidden(Make("ReplayControls", managers.transform));
 
             MainGameScreenManager game = GameScreen(canvas, scaler);
-            Menu(canvas);
+            CanvasGroup menu = Menu(canvas);
             TopPanel(canvas);
             CanvasGroup profile = SmallProfile(canvas, transitions);
             YesNo(canvas, managers);
+            ParentalLock(canvas, managers);
             Add<MovementLayerManager>(Make("Moving", canvas));
             GameObject intro = Make("Intro", canvas);
             Add<IntroManagerBase<Game, Player, Statistics>>(intro);
@@ -60,7 +61,9 @@ namespace Host
                 Change("PlayStart", game.GetComponent<CanvasGroup>(), true),
                 Change("ExitSideBars", game.GetComponent<CanvasGroup>(), false),
                 Change("EnterSmallProfile", profile, true),
-                Change("ExitSmallProfile", profile, false)
+                Change("ExitSmallProfile", profile, false),
+                Change("ToLoadingScreen", menu, false),
+                Change("ExitSideBars", menu, true)
             };
             managers.SetActive(true);
             canvasObject.SetActive(true);
@@ -167,8 +170,7 @@ namespace Host
             chat.ChatText = Add<Text>(Make("Lines", chatObject.transform));
             chat.NewMessageMarker = Hidden(Make("NewMessage", chatObject.transform));
             GameObject tutorial = Make("Tutorial", screen.transform);
-            Tweener(tutorial);
-            Add<TutorialScreenManager>(tutorial).Blocker = Make("Blocker", tutorial.transform);
+            TutorialPanel(tutorial, game);
             NewTurn(screen.transform, glows);
             Bluff(screen.transform);
             GameOver(screen.transform);
@@ -344,7 +346,7 @@ namespace Host
             return info;
         }
 
-        private static void Menu(Transform canvas)
+        private static CanvasGroup Menu(Transform canvas)
         {
             GameObject screen = Make("Menu", canvas);
             var menu = Add<MenuManager>(screen);
@@ -357,6 +359,25 @@ namespace Host
             menu.RunningPanel = Hidden(Make("RunningPanel", screen.transform));
             menu.RunningGamesList = Add<Text>(Make("Games", menu.RunningPanel.transform));
             Click(Make("Play", menu.RunningPanel.transform), menu.PlayClicked);
+            var tutorial = Add<TutorialMenuManager>(screen);
+            tutorial.FocusButton = Click(Make("Tutorial", menu.MainPanel.transform), tutorial.StartTutorial);
+            tutorial.TutorialImage = Add<Image>(tutorial.FocusButton.gameObject);
+            Click(Make("Rules", menu.MainPanel.transform), tutorial.StartTutorial1);
+            return Add<CanvasGroup>(screen);
+        }
+
+        // The tutorial's speech panel over the game screen: a click on it goes on; Exit leaves the tutorial.
+        private static void TutorialPanel(GameObject panel, MainGameScreenManager game)
+        {
+            Tweener(panel);
+            var tutorial = Add<TutorialScreenManager>(panel);
+            Click(panel, tutorial.Clicked);
+            tutorial.Blocker = Picture(Make("Blocker", panel.transform));
+            tutorial.Ute = Picture(Make("Ute", panel.transform));
+            tutorial.Content = Add<Text>(Make("Content", panel.transform));
+            tutorial.OwnFieldsAnimator = Add<Animator>(game.PlantingFieldManagers[0].gameObject);
+            tutorial.OwnGoldAnimator = Add<Animator>(game.ScoreTexts[0].gameObject);
+            Click(Make("Exit", panel.transform), tutorial.ExitClicked);
         }
 
         private static void TopPanel(Transform canvas)
@@ -388,6 +409,16 @@ namespace Host
             Click(yesNo.YesButton, yesNo.YesClicked);
             yesNo.NoButton = Make("No", yesNo.Panel.transform);
             Click(yesNo.NoButton, yesNo.NoClicked);
+        }
+
+        // The lock's question with a field for the answer and a button that gives it.
+        private static void ParentalLock(Transform canvas, GameObject managers)
+        {
+            var parentalLock = Add<ParentalLockManager>(managers);
+            parentalLock.Panel = Hidden(Make("ParentalLock", canvas));
+            parentalLock.Question = Add<Text>(Make("Question", parentalLock.Panel.transform));
+            parentalLock.Field = Add<InputField>(Make("Answer", parentalLock.Panel.transform));
+            Click(Make("Ok", parentalLock.Panel.transform), parentalLock.OkClicked);
         }
 
         private static zfTransitionQueueManager.ScreenChange Change(string transition, CanvasGroup screen, bool shown)

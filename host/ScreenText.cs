@@ -101,6 +101,11 @@ namespace Host
             {
                 return " \"" + text.text.Replace("\n", " | ") + "\"";
             }
+            InputField field = go.GetComponent<InputField>();
+            if ((object)field != null)
+            {
+                return " [field] \"" + field.text + "\"" + (Interactable(go) ? "" : " (disabled)");
+            }
             Selectable selectable = go.GetComponent<Selectable>();
             if ((object)selectable != null && !(selectable is Slider))
             {

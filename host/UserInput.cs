@@ -1,7 +1,8 @@
 // The user's typed lines, delivered as Unity delivers input: "click PATH" presses the pointer on the object
 // and calls the Button's onClick (or flips the Toggle); "drag PATH TARGET" calls OnBeginDrag and OnDrag on
-// the dragged object, OnDrop on the target and OnEndDrag. After each line the engine loop runs until nothing
-// waits on the clock, and the screen is printed, with what came and went meanwhile.
+// the dragged object, OnDrop on the target and OnEndDrag; "type PATH TEXT" types the text into the field. After
+// each line the engine loop runs until nothing waits on the clock, and the screen is printed, with what came and
+// went meanwhile (and what the engine told, such as a page it would open).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -43,9 +44,13 @@ namespace Host
             {
                 Drag(words[1], words[2], output);
             }
+            else if (words.Length == 3 && words[0] == "type")
+            {
+                Type(words[1], words[2], output);
+            }
             else
             {
-                output.AppendLine("type: click PATH | drag PATH TARGET | quit");
+                output.AppendLine("type: click PATH | drag PATH TARGET | type PATH TEXT | quit");
                 return output.ToString();
             }
             return Run(output, false);
@@ -75,6 +80,15 @@ namespace Host
                     if ((object)toggle != null) toggle.isOn = !toggle.isOn;
                 }
                 return;
+            }
+        }
+
+        private static void Type(string path, string text, StringBuilder output)
+        {
+            GameObject target = OnScreen(path, output);
+            if ((object)target != null && (object)target.GetComponent<InputField>() != null && ScreenText.Interactable(target))
+            {
+                target.GetComponent<InputField>().text = text;
             }
         }
 
@@ -136,6 +150,11 @@ namespace Host
             {
                 if (!shown.Contains(path)) output.AppendLine("  (meanwhile) " + meanwhile[path]);
             }
+            foreach (string told in log.Told)
+            {
+                output.AppendLine(told);
+            }
+            log.Told.Clear();
             foreach (string error in log.Errors)
             {
                 output.AppendLine("error: " + error);
@@ -204,6 +223,7 @@ namespace Host
         private sealed class EngineLog : System.IO.TextWriter
         {
             public readonly List<string> Errors = new List<string>();
+            public readonly List<string> Told = new List<string>();
 
             public override Encoding Encoding
             {
@@ -213,6 +233,7 @@ namespace Host
             public override void WriteLine(string value)
             {
                 if (value != null && value.StartsWith("Error: ")) Errors.Add(value.Substring(7).Split('\n')[0]);
+                if (value != null && value.StartsWith("OpenURL: ")) Told.Add(value);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI components (UnityEngine.UI): Graphic/Image/RawImage/Text, Button/Toggle/Slider,
+// Stand-in for Unity's UI components (UnityEngine.UI): Graphic/Image/RawImage/Text, Button/Toggle/Slider/InputField,
 // ScrollRect, CanvasScaler, VerticalLayoutGroup. They hold the values the scripts set and read; nothing is drawn
 // or laid out. A Button's click is onClick.Invoke(), called by the host.
 using UnityEngine.EventSystems;
@@ -59,6 +59,12 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public float value { get; set; }
+    }
+
+    // A field the user types into; the host sets its text as the keyboard would.
+    public class InputField : Selectable
+    {
+        public string text { get; set; } = "";
     }
 
     // Scrolls nothing; it takes the drags cards hand on to it.

@@ -32,6 +32,10 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
     {
         State = state;
         SetVictoryState(false);
+        if (state == GameState.InMenu)
+        {
+            timer.text = string.Empty;
+        }
     }
 
     protected void SetVictoryState(bool canClaim)
@@ -261,12 +265,14 @@ public class ProfilePicsRepo : zfMonoBehaviourSingleton<ProfilePicsRepo>
 }
 
 /// <summary>
-/// Asks a grown-up's question before it runs onPassed: the sum of two numbers.
+/// Asks a grown-up's question before it runs onPassed: the sum of two numbers, typed into Field and
+/// given with OkClicked.
 /// </summary>
 public class ParentalLockManager : zfMonoBehaviourSingleton<ParentalLockManager>
 {
     public GameObject Panel;
     public Text Question;
+    public InputField Field;
 
     private Action onPassed;
     private int answer;
@@ -278,7 +284,14 @@ public class ParentalLockManager : zfMonoBehaviourSingleton<ParentalLockManager>
         int b = 11 + (int)(UnityEngine.Random.value * 29);
         answer = a + b;
         Question.text = a + " + " + b + " = ?";
+        Field.text = string.Empty;
         Panel.SetActive(true);
+    }
+
+    public void OkClicked()
+    {
+        int given;
+        Answer(int.TryParse(Field.text, out given) ? given : -1);
     }
 
     public void Answer(int given)
