@@ -19,6 +19,7 @@ namespace Host
                 string line = Console.ReadLine();
                 if (line == null)
                 {
+                    UserInput.Handle("quit");
                     break;
                 }
                 if (Console.IsInputRedirected)

@@ -49,6 +49,7 @@ namespace Host
             TopPanel(canvas);
             CanvasGroup profile = SmallProfile(canvas, transitions);
             YesNo(canvas, managers);
+            LoadingBlocker(canvas, managers);
             Add<MovementLayerManager>(Make("Moving", canvas));
             GameObject intro = Make("Intro", canvas);
             Add<IntroManagerBase<Game, Player, Statistics>>(intro);
@@ -388,6 +389,16 @@ namespace Host
             Click(yesNo.YesButton, yesNo.YesClicked);
             yesNo.NoButton = Make("No", yesNo.Panel.transform);
             Click(yesNo.NoButton, yesNo.NoClicked);
+        }
+
+        private static void LoadingBlocker(Transform canvas, GameObject managers)
+        {
+            var blocker = Add<LoadingBlockerManager>(managers);
+            blocker.Panel = Hidden(Make("Loading", canvas));
+            blocker.Text = Add<Text>(Make("Text", blocker.Panel.transform));
+            blocker.CancelButton = Make("Cancel", blocker.Panel.transform);
+            blocker.CancelText = Add<Text>(Make("Text", blocker.CancelButton.transform));
+            Click(blocker.CancelButton, blocker.CancelClicked);
         }
 
         private static zfTransitionQueueManager.ScreenChange Change(string transition, CanvasGroup screen, bool shown)

@@ -26,13 +26,15 @@ namespace Host
             return Run(new StringBuilder(), true);
         }
 
-        // Handles one typed line and returns what the screen shows then; null for "quit".
+        // Handles one typed line and returns what the screen shows then; null for "quit", which leaves the app as
+        // Unity does (OnApplicationFocus(false), then OnApplicationQuit).
         public static string Handle(string line)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var output = new StringBuilder();
             if (words.Length == 1 && words[0] == "quit")
             {
+                EngineLoop.Quit();
                 return null;
             }
             if (words.Length == 2 && words[0] == "click")

@@ -19,6 +19,7 @@ public class DisplayReloadGameCommand :
 
     protected override void AdditonalSetup()
     {
+        ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
     }
 
     protected override Promise AdditionalStartGameAnimations()

@@ -1,6 +1,7 @@
-// Stand-in for UnifiedIO (Asset Store file-IO library, UnifiedIO namespace): directory creation and
-// text writes handed on to System.IO. Every path is taken under the app's data folder,
-// <temp>/bdd-data ("/games" is <temp>/bdd-data/games); a path that leaves that folder is refused.
+// Stand-in for UnifiedIO (Asset Store file-IO library, UnifiedIO namespace): directories, listing their files
+// and text reads and writes, handed on to System.IO. Every path is taken under the app's data folder, the
+// folder BDD_DATA names, else <temp>/bdd-data ("/games" is <temp>/bdd-data/games); a path that leaves that
+// folder is refused.
 using System;
 
 namespace UnifiedIO
@@ -11,6 +12,22 @@ namespace UnifiedIO
         {
             System.IO.Directory.CreateDirectory(DataPath.Map(path));
         }
+
+        public static bool Exists(string path)
+        {
+            return System.IO.Directory.Exists(DataPath.Map(path));
+        }
+
+        // The files in the directory, as paths under it ("/games/<name>").
+        public static string[] GetFiles(string path)
+        {
+            string[] files = System.IO.Directory.GetFiles(DataPath.Map(path));
+            for (int i = 0; i < files.Length; i++)
+            {
+                files[i] = path.TrimEnd('/') + "/" + System.IO.Path.GetFileName(files[i]);
+            }
+            return files;
+        }
     }
 
     public static class File
@@ -19,12 +36,23 @@ namespace UnifiedIO
         {
             System.IO.File.WriteAllText(DataPath.Map(path), text);
         }
+
+        public static string ReadText(string path)
+        {
+            return System.IO.File.ReadAllText(DataPath.Map(path));
+        }
     }
 
     internal static class DataPath
     {
-        private static readonly string Root =
-            System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bdd-data"));
+        private static string Root
+        {
+            get
+            {
+                return System.IO.Path.GetFullPath(Environment.GetEnvironmentVariable("BDD_DATA")
+                    ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bdd-data"));
+            }
+        }
 
         public static string Map(string path)
         {

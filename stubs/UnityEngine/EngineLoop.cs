@@ -125,6 +125,29 @@ namespace UnityEngine
             Input.mouseButtonDown = false;
         }
 
+        // The user leaves the app: every running behaviour gets OnApplicationFocus(false), then OnApplicationQuit,
+        // as Unity sends them before the app ends.
+        public static void Quit()
+        {
+            GameObject[] live = objects.ToArray();
+            foreach (MonoBehaviour behaviour in Behaviours(live))
+            {
+                MethodInfo focus = FindMessage(behaviour.GetType(), "OnApplicationFocus", false);
+                if (focus != null && focus.GetParameters().Length == 1 && IsRunning(behaviour))
+                {
+                    MonoBehaviour receiver = behaviour;
+                    Guard(() => focus.Invoke(receiver, new object[] { false }));
+                }
+            }
+            foreach (MonoBehaviour behaviour in Behaviours(live))
+            {
+                if (IsRunning(behaviour))
+                {
+                    Send(behaviour, "OnApplicationQuit");
+                }
+            }
+        }
+
         public static void Reset()
         {
             Action resetting = Resetting;

@@ -37,6 +37,11 @@ namespace GalleLix.Util
         {
             return JsonConvert.SerializeObject(o, settings);
         }
+
+        public static T Deserialize<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json, settings);
+        }
     }
 }
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.BDD.Model;
+using GalleLix.Util;
+using _GarvoVoLibs;
 
 /// <summary>
 /// A game as this client holds it: its data, whether it runs on this device only, and which
@@ -36,6 +39,43 @@ public class GameHolderBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<G
     {
         GameData<TGame, TPlayer, TStats> data;
         return games.TryGetValue(CurrentGameGuid, out data) ? data : null;
+    }
+
+    /// <summary>
+    /// Holds the local games saved in /games (MainGameScreenManager.SaveLocalGame): the first
+    /// player is this device's, the second the AI, or both play here in a game on one device. A
+    /// file that can't be read is skipped.
+    /// </summary>
+    void Start()
+    {
+        const string folder = "/games";
+        if (!UnifiedIO.Directory.Exists(folder))
+        {
+            return;
+        }
+        foreach (string path in UnifiedIO.Directory.GetFiles(folder))
+        {
+            try
+            {
+                TGame data = JsonHelper.Deserialize<TGame>(UnifiedIO.File.ReadText(path));
+                Game game = (Game)(object)data;
+                var gameData = new GameData<TGame, TPlayer, TStats> { Data = data, IsLocal = true };
+                gameData.LocalPlayers.Add(game.PlayerOneID);
+                if (game.MetaGameInfos.GameType == GameType.TWOPLAYERSAMEDEVICE)
+                {
+                    gameData.LocalPlayers.Add(game.PlayerTwoID);
+                }
+                else
+                {
+                    gameData.AiPlayers.Add(game.PlayerTwoID);
+                }
+                games[game.Id] = gameData;
+            }
+            catch (Exception ex)
+            {
+                Db.LogException("Loading " + path + " failed: ", ex);
+            }
+        }
     }
 }
 

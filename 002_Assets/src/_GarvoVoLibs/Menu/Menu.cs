@@ -60,16 +60,36 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
     }
 
     /// <summary>
-    /// A game changed while the menu is open: its entry in the running games is shown anew.
+    /// A game changed while the menu is open: its entry in the running games is shown anew. An
+    /// entry is a button under the list that opens its game, labelled with the players, whether
+    /// the game runs or ended and when it started.
     /// </summary>
     public void UpdateGame(Guid gameId)
     {
-        var lines = new List<string>();
+        var old = new List<GameObject>();
+        foreach (Transform entry in RunningGamesList.transform)
+        {
+            old.Add(entry.gameObject);
+        }
+        foreach (var entry in old)
+        {
+            Destroy(entry);
+        }
         foreach (var game in GameHolderBase<TGame, TPlayer, TStats>.Instance.Games.Values)
         {
-            lines.Add(game.Data.Id + (game.Data.MetaGameInfos.GameEnded ? " ended" : " running"));
+            var bddGame = (Game)(object)game.Data;
+            var entry = new GameObject("Game");
+            entry.AddComponent<RectTransform>();
+            entry.transform.SetParent(RunningGamesList.transform, false);
+            TGame data = game.Data;
+            entry.AddComponent<Button>().onClick.AddListener(() => ReloadGame(data));
+            var label = new GameObject("Label");
+            label.AddComponent<RectTransform>();
+            label.transform.SetParent(entry.transform, false);
+            label.AddComponent<Text>().text = string.Join(" vs ", bddGame.PlayerGuidsSorted.Select(id => bddGame.Players[id].Name).ToArray())
+                + (game.Data.MetaGameInfos.GameEnded ? ", ended" : ", running")
+                + ", started " + game.Data.MetaGameInfos.GameStartDate.ToLocalTime().ToString("yyyy-MM-dd HH:mm");
         }
-        RunningGamesList.text = string.Join("\n", lines.ToArray());
     }
 
     /// <summary>
