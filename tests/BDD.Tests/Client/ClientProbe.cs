@@ -9,10 +9,11 @@ using Xunit;
 namespace BDD.Tests.Client
 {
     /// <summary>
-    /// The client's tests share the engine loop and the singletons: they run one after another.
+    /// The client's tests share the engine loop and the singletons: they run one after another, over
+    /// an empty data folder of their own.
     /// </summary>
     [CollectionDefinition("Client", DisableParallelization = true)]
-    public class ClientCollection
+    public class ClientCollection : ICollectionFixture<BDD.Tests.Host.DataFolder>
     {
     }
 

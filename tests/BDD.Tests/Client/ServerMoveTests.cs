@@ -74,7 +74,7 @@ namespace BDD.Tests.Client
             Assert.Empty(manager.Shown);
             Assert.False(manager.Busy);
             // The menu is open, so the game's entry in the running games is shown anew.
-            Assert.Contains(game.Id.ToString(), menu.RunningGamesList.text);
+            Assert.Contains("one vs two, running", menu.RunningGamesList.transform.GetChild(0).GetChild(0).GetComponent<Text>().text);
         }
 
         [Fact]
