@@ -97,6 +97,8 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
             MessageManager.GameHub.ArchiveGame(new GuidSignal(gameData.Data.Id));
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(gameData.Data.Id);
         }
+        // The ended game's saved state is dropped, so that the next start does not offer it again.
+        UnifiedIO.File.Delete("/games/" + gameData.Data.Id + ".gam");
 
 
         zfMonoBehaviourSingleton<Assets.Scripts.GameScreen.MainGameScreenManager>.Instance.ToMainMenuClicked();

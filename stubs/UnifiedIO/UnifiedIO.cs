@@ -1,5 +1,5 @@
-// Stand-in for UnifiedIO (Asset Store file-IO library, UnifiedIO namespace): directories, listing their files
-// and text reads and writes, handed on to System.IO. Every path is taken under the app's data folder, the
+// Stand-in for UnifiedIO (Asset Store file-IO library, UnifiedIO namespace): directories, listing their files,
+// text reads and writes and deletes, handed on to System.IO. Every path is taken under the app's data folder, the
 // folder BDD_DATA names, else <temp>/bdd-data ("/games" is <temp>/bdd-data/games); a path that leaves that
 // folder is refused.
 using System;
@@ -40,6 +40,12 @@ namespace UnifiedIO
         public static string ReadText(string path)
         {
             return System.IO.File.ReadAllText(DataPath.Map(path));
+        }
+
+        // Deletes the file when there is one.
+        public static void Delete(string path)
+        {
+            if (System.IO.File.Exists(DataPath.Map(path))) System.IO.File.Delete(DataPath.Map(path));
         }
     }
 

@@ -96,6 +96,16 @@ namespace BDD.Tests.Host
         }
 
         [Fact]
+        public void AResumedGameThatEndedIsNotOfferedAgain()
+        {
+            Run("click Canvas/Menu/MainPanel/LocalGame", "quit");
+            Run("click Canvas/Menu/MainPanel/Running", "click Canvas/Menu/RunningPanel/Games/Game", "click Canvas/Game/MenuButton",
+                "click Canvas/Game/GameMenu/Surrender", "click Canvas/YesNo/Yes", "click Canvas/Game/GameOver/Quit", "quit");
+            string screen = Run("click Canvas/Menu/MainPanel/Running");
+            Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
+        }
+
+        [Fact]
         public void ASavedFileThatCantBeReadIsSkipped()
         {
             Directory.CreateDirectory(Path.Combine(folder.Path, "games"));
