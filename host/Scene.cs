@@ -50,6 +50,7 @@ namespace Host
             CanvasGroup profile = SmallProfile(canvas, transitions);
             YesNo(canvas, managers);
             ParentalLock(canvas, managers);
+            LoadingBlocker(canvas, managers);
             Add<MovementLayerManager>(Make("Moving", canvas));
             GameObject intro = Make("Intro", canvas);
             Add<IntroManagerBase<Game, Player, Statistics>>(intro);
@@ -419,6 +420,16 @@ namespace Host
             parentalLock.Question = Add<Text>(Make("Question", parentalLock.Panel.transform));
             parentalLock.Field = Add<InputField>(Make("Answer", parentalLock.Panel.transform));
             Click(Make("Ok", parentalLock.Panel.transform), parentalLock.OkClicked);
+        }
+
+        private static void LoadingBlocker(Transform canvas, GameObject managers)
+        {
+            var blocker = Add<LoadingBlockerManager>(managers);
+            blocker.Panel = Hidden(Make("Loading", canvas));
+            blocker.Text = Add<Text>(Make("Text", blocker.Panel.transform));
+            blocker.CancelButton = Make("Cancel", blocker.Panel.transform);
+            blocker.CancelText = Add<Text>(Make("Text", blocker.CancelButton.transform));
+            Click(blocker.CancelButton, blocker.CancelClicked);
         }
 
         private static zfTransitionQueueManager.ScreenChange Change(string transition, CanvasGroup screen, bool shown)
