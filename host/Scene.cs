@@ -49,6 +49,7 @@ namespace Host
             TopPanel(canvas);
             CanvasGroup profile = SmallProfile(canvas, transitions);
             YesNo(canvas, managers);
+            Online(canvas, managers, game);
             Add<MovementLayerManager>(Make("Moving", canvas));
             GameObject intro = Make("Intro", canvas);
             Add<IntroManagerBase<Game, Player, Statistics>>(intro);
@@ -357,6 +358,11 @@ namespace Host
             menu.RunningPanel = Hidden(Make("RunningPanel", screen.transform));
             menu.RunningGamesList = Add<Text>(Make("Games", menu.RunningPanel.transform));
             Click(Make("Play", menu.RunningPanel.transform), menu.PlayClicked);
+            menu.OnlineGamesList = Make("Online", menu.RunningPanel.transform).transform;
+            menu.ReplaysList = Make("Replays", menu.RunningPanel.transform).transform;
+            menu.EntryPrefab = Prefab("Entry");
+            Add<Text>(menu.EntryPrefab);
+            Add<Button>(menu.EntryPrefab);
         }
 
         private static void TopPanel(Transform canvas)
@@ -366,7 +372,32 @@ namespace Host
             top.timer = Add<Text>(Make("Timer", panel.transform));
             top.VictoryButton = Hidden(Make("Victory", panel.transform));
             Click(top.VictoryButton, top.VictoryClicked);
+            Click(Make("MatchMaker", panel.transform), top.MatchMakerClicked);
             Click(Make("Back", panel.transform), top.BackClicked);
+        }
+
+        // What online games need: the matchmaking panel, push notifications, the loading blocker, the
+        // next-game button and the replay controls.
+        private static void Online(Transform canvas, GameObject managers, MainGameScreenManager game)
+        {
+            var matchmaking = Add<MatchmakingSelectManager>(managers);
+            matchmaking.Panel = Hidden(Make("Matchmaking", canvas));
+            Click(Make("BeanDozer", matchmaking.Panel.transform), matchmaking.SearchClicked);
+            Add<OneSignalInit>(managers);
+            var loading = Add<LoadingBlockerManager>(managers);
+            loading.Panel = Hidden(Make("Loading", canvas));
+            loading.Text = Add<Text>(Make("Text", loading.Panel.transform));
+            loading.CancelButton = Make("Cancel", loading.Panel.transform);
+            Click(loading.CancelButton, loading.CancelClicked);
+            loading.CancelText = Add<Text>(Make("Text", loading.CancelButton.transform));
+            GameObject nextGame = Make("NextGame", game.transform);
+            var next = Add<GoToNextGameManager>(nextGame);
+            next.Button = Hidden(Make("Button", nextGame.transform));
+            Click(next.Button, next.NextClicked);
+            next.Count = Add<Text>(Make("Count", next.Button.transform));
+            var replay = managers.GetComponent<ReplayManager>();
+            replay.Controls.transform.SetParent(game.transform, false);
+            Click(Make("Pause", replay.Controls.transform), replay.Pause);
         }
 
         private static CanvasGroup SmallProfile(Transform canvas, zfTransitionQueueManager transitions)

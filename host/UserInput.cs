@@ -1,7 +1,8 @@
 // The user's typed lines, delivered as Unity delivers input: "click PATH" presses the pointer on the object
 // and calls the Button's onClick (or flips the Toggle); "drag PATH TARGET" calls OnBeginDrag and OnDrag on
-// the dragged object, OnDrop on the target and OnEndDrag. After each line the engine loop runs until nothing
-// waits on the clock, and the screen is printed, with what came and went meanwhile.
+// the dragged object, OnDrop on the target and OnEndDrag; "notify [GAMEID]" opens a push notification; an
+// empty line only looks again. After each line the engine loop runs until nothing waits on the clock, and
+// the screen is printed, with what came and went meanwhile.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -35,7 +36,11 @@ namespace Host
             {
                 return null;
             }
-            if (words.Length == 2 && words[0] == "click")
+            if (words.Length == 0)
+            {
+                // An empty line: the screen as it is now (an online game's turn timer runs on the real clock).
+            }
+            else if (words.Length == 2 && words[0] == "click")
             {
                 Click(words[1], output);
             }
@@ -43,9 +48,13 @@ namespace Host
             {
                 Drag(words[1], words[2], output);
             }
+            else if (words.Length <= 2 && words[0] == "notify")
+            {
+                Notify(words.Length == 2 ? words[1] : Guid.Empty.ToString(), output);
+            }
             else
             {
-                output.AppendLine("type: click PATH | drag PATH TARGET | quit");
+                output.AppendLine("type: click PATH | drag PATH TARGET | notify [GAMEID] | quit");
                 return output.ToString();
             }
             return Run(output, false);
@@ -76,6 +85,17 @@ namespace Host
                 }
                 return;
             }
+        }
+
+        // A push notification opened as the phone opens it: its data names the game (the empty id: none).
+        private static void Notify(string gameId, StringBuilder output)
+        {
+            var result = new OSNotificationOpenedResult();
+            result.notification = new OSNotification();
+            result.notification.payload = new OSNotificationPayload();
+            result.notification.payload.additionalData = new Dictionary<string, object>();
+            result.notification.payload.additionalData["Id"] = gameId;
+            Call(output, () => OneSignal.RaiseNotificationOpened(result));
         }
 
         private static void Drag(string path, string targetPath, StringBuilder output)

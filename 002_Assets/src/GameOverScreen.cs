@@ -37,8 +37,8 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
         RateButton.gameObject.SetActive((PlayerPrefs.GetInt("ShowRate", 1) == 3) ? false : true);
         var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 
-        // Replay and archive handling apply only to the two BDD game types.
-        ReplayToggle.gameObject.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD || gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD_BLANK_MENU);
+        // Replay and archive handling apply to the two BDD game types and to the games the server holds.
+        ReplayToggle.gameObject.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD || gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD_BLANK_MENU || !gameData.IsLocal);
 
         // Left is the local player and right defaults to player two. With two local players left
         // becomes player one; if the single local player is player two, right becomes player one.
@@ -93,7 +93,7 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
     public void QuitClicked() {
         var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
         if (gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD ||
-            gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD_BLANK_MENU) {
+            gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.BDD_BLANK_MENU || !gameData.IsLocal) {
             MessageManager.GameHub.ArchiveGame(new GuidSignal(gameData.Data.Id));
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(gameData.Data.Id);
         }

@@ -252,6 +252,7 @@ namespace Assets.Scripts.Commands
         protected override void RebuildGame()
         {
             NetworkGameInfos infos = game.NetworkGameInfos;
+            MetaGameInfos meta = game.MetaGameInfos;
             game = CreateGameFromAddtionalData(game);
             game.NetworkGameInfos = infos;
             StartGame(game);
@@ -259,6 +260,8 @@ namespace Assets.Scripts.Commands
             {
                 HandleReloadMessageManagerMessage(message);
             }
+            // The server's turn time and due time stand, not the ones of the moment it was rebuilt.
+            meta.ValueCopy(game.MetaGameInfos);
         }
     }
 
@@ -334,7 +337,7 @@ namespace Assets.Scripts.Commands.Requests
             MessageManager.GameHub.Game(signal).Done(reply =>
             {
                 AdditionalGameSetupStep(reply.Game);
-                zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReloadGame(reply.Game, false);
+                zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.ReloadGame(reply.Game);
                 def.Resolve();
             }).Fail(e => def.Reject(e));
             return def.Promise();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.Logic.BDD.Model;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,9 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
     public GameObject MainPanel;
     public GameObject RunningPanel;
     public Text RunningGamesList;
+    public Transform OnlineGamesList;
+    public Transform ReplaysList;
+    public GameObject EntryPrefab;
     public int TurnTimeMinutes = 60;
     public string AIName = "AI";
     public string SecondPlayerName = "Player 2";
@@ -140,7 +144,62 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
         if (!main)
         {
             UpdateGame(Guid.Empty);
+            ShowOnlineGames();
         }
+    }
+
+    /// <summary>
+    /// The account's online games and kept replays on the server, one entry each: a game is
+    /// loaded from the server, a replay is played.
+    /// </summary>
+    private void ShowOnlineGames()
+    {
+        MessageManager.GameHub.AccountGames().Done(games =>
+        {
+            ClearEntries(OnlineGamesList);
+            foreach (var game in games)
+            {
+                Guid id = game.Id;
+                AddEntry(OnlineGamesList, "Game", id + (game.MetaGameInfos.GameEnded ? " ended" : " running"), () =>
+                    MessageManager.GameHub.Game(new GameSignal { GameId = id }).Done(reply => ReloadGame((TGame)(object)reply.Game)));
+            }
+        });
+        Assets._GarvoVoLibs.Net.Net.Social.Replays().Done(replays =>
+        {
+            ClearEntries(ReplaysList);
+            foreach (var replay in replays)
+            {
+                GameReplayData data = replay;
+                AddEntry(ReplaysList, "Replay", data.GameId.ToString(), () =>
+                    zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", () =>
+                    {
+                        HidePanels();
+                        zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReplayGame(data);
+                    }));
+            }
+        });
+    }
+
+    private void ClearEntries(Transform list)
+    {
+        var entries = new List<GameObject>();
+        foreach (Transform entry in list)
+        {
+            entries.Add(entry.gameObject);
+        }
+        foreach (var entry in entries)
+        {
+            Destroy(entry);
+        }
+    }
+
+    private void AddEntry(Transform list, string name, string text, UnityEngine.Events.UnityAction open)
+    {
+        GameObject entry = Instantiate(EntryPrefab);
+        entry.name = name;
+        entry.transform.SetParent(list, false);
+        entry.GetComponent<Text>().text = text;
+        entry.GetComponent<Button>().onClick.AddListener(open);
     }
 }
 
@@ -185,8 +244,8 @@ public class IntroManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton
 }
 
 /// <summary>
-/// Online play (matchmaking and invitations) of the game; the server stand-in starts no online
-/// games, so there is nothing for it to hold.
+/// Online play (matchmaking and invitations) of the game; matchmaking is the matchmaking panel's
+/// (MatchmakingSelectManager), so there is nothing for it to hold.
 /// </summary>
 public class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<OnlinePlayManagerBase<TGame, TPlayer, TStats>>
 {
@@ -207,5 +266,29 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
             && !g.Data.MetaGameInfos.GameEnded && g.LocalPlayers.Contains(g.Data.CurrentPlayer));
         Count.text = waiting.ToString();
         Button.SetActive(waiting > 0);
+    }
+
+    void Update()
+    {
+        UpdateData();
+    }
+
+    /// <summary>
+    /// Opens the next game that waits for a move here: a local game as it is held, an online game
+    /// from the server.
+    /// </summary>
+    public void NextClicked()
+    {
+        var holder = GameHolder.Instance;
+        var next = holder.Games.Values.First(g => g.Data.Id != holder.CurrentGameGuid
+            && !g.Data.MetaGameInfos.GameEnded && g.LocalPlayers.Contains(g.Data.CurrentPlayer));
+        if (next.IsLocal)
+        {
+            MenuScreenManagerBase<Game, Player, Statistics>.Instance.ReloadGame(next.Data);
+        }
+        else
+        {
+            zfMonoBehaviourSingleton<MessageManager>.Instance.RequestChangeGame(next.Data.Id);
+        }
     }
 }

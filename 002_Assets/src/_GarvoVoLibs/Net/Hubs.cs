@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.BaseModel.Blank;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
@@ -37,6 +38,16 @@ namespace Assets._GarvoVoLibs.Net
             def.Resolve();
             return def.Promise();
         }
+
+        /// <summary>
+        /// The replays this account keeps on the server.
+        /// </summary>
+        public Promise<List<GameReplayData>, Exception> Replays()
+        {
+            var def = new Deferred<List<GameReplayData>, Exception>();
+            def.Resolve(GameServer.Instance.AccountReplays(garvoVoIdentityManager.Instance.garvoVoId));
+            return def.Promise();
+        }
     }
 }
 
@@ -59,7 +70,7 @@ namespace Assets.Scripts.BDDHubs
         public Promise<Exception> EndTurn(EndTurnSignal signal)
         {
             var def = new Deferred<Exception>();
-            GameServer.Instance.EndTurn(signal.GameId, signal);
+            GameServer.Instance.EndTurn(garvoVoIdentityManager.Instance.garvoVoId, signal);
             def.Resolve();
             return def.Promise();
         }
@@ -86,7 +97,7 @@ namespace Assets.Scripts.BDDHubs
         public Promise<GameReplySignal, Exception> Game(GameSignal signal)
         {
             var def = new Deferred<GameReplySignal, Exception>();
-            var game = GameServer.Instance.Game(signal.GameId) as Game;
+            var game = GameServer.Instance.Game(signal.GameId);
             if (game == null)
             {
                 def.Reject(new Exception("The server holds no game " + signal.GameId));
@@ -95,6 +106,28 @@ namespace Assets.Scripts.BDDHubs
             {
                 def.Resolve(new GameReplySignal { Game = game });
             }
+            return def.Promise();
+        }
+
+        /// <summary>
+        /// Matchmaking: the server pairs this account with another player and answers the game it
+        /// started for both.
+        /// </summary>
+        public Promise<GameReplySignal, Exception> FindGame()
+        {
+            var def = new Deferred<GameReplySignal, Exception>();
+            var account = zfMonoBehaviourSingleton<AccountInformationHolder>.Instance;
+            def.Resolve(new GameReplySignal { Game = GameServer.Instance.FindGame(account.Id, account.Name, account.ImageUrl) });
+            return def.Promise();
+        }
+
+        /// <summary>
+        /// This account's games on the server that it has not archived.
+        /// </summary>
+        public Promise<List<Game>, Exception> AccountGames()
+        {
+            var def = new Deferred<List<Game>, Exception>();
+            def.Resolve(GameServer.Instance.AccountGames(garvoVoIdentityManager.Instance.garvoVoId));
             return def.Promise();
         }
 

@@ -301,6 +301,17 @@ public class MatchmakingSelectManager : zfMonoBehaviourSingleton<MatchmakingSele
         Ranked = ranked;
         Panel.SetActive(true);
     }
+
+    /// <summary>
+    /// Looks for a game: the server pairs this account with another player, and the game it
+    /// started opens.
+    /// </summary>
+    public void SearchClicked()
+    {
+        Panel.SetActive(false);
+        MessageManager.GameHub.FindGame().Done(reply =>
+            zfMonoBehaviourSingleton<MenuScreenManagerBase<garvoVo.Logic.BDD.Model.Game, garvoVo.Logic.BDD.Model.Player, garvoVo.Logic.BDD.Model.Statistics>>.Instance.ReloadGame(reply.Game));
+    }
 }
 
 namespace Assets.Scripts.Shared

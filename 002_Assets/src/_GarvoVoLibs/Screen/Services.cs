@@ -124,7 +124,7 @@ public class AchievementsManager : zfMonoBehaviourSingleton<AchievementsManager>
 
 /// <summary>
 /// Plays a replay's recorded moves into the game on screen, one every StepSeconds once the
-/// message manager is idle; Pause stops it.
+/// message manager is idle (a coroutine: the moves are played on the clock); Pause stops it.
 /// </summary>
 public class ReplayManager : zfMonoBehaviourSingleton<ReplayManager>
 {
@@ -134,7 +134,6 @@ public class ReplayManager : zfMonoBehaviourSingleton<ReplayManager>
     private readonly Queue<garvoVoMessageBase> moves = new Queue<garvoVoMessageBase>();
     private Guid gameId;
     private bool paused = true;
-    private float nextStep;
 
     public void Play(Guid replayGameId, IEnumerable<garvoVoMessageBase> messages)
     {
@@ -145,7 +144,7 @@ public class ReplayManager : zfMonoBehaviourSingleton<ReplayManager>
             moves.Enqueue(message);
         }
         paused = false;
-        nextStep = Time.time + StepSeconds;
+        StartCoroutine(Steps());
     }
 
     public void Pause()
@@ -158,16 +157,26 @@ public class ReplayManager : zfMonoBehaviourSingleton<ReplayManager>
         Controls.SetActive(shown);
     }
 
-    void Update()
+    private System.Collections.IEnumerator Steps()
     {
         var holder = GameHolder.Instance;
-        if (paused || moves.Count == 0 || Time.time < nextStep || holder.CurrentGameGuid != gameId
-            || zfMonoBehaviourSingleton<MessageManager>.Instance.Busy)
+        while (moves.Count > 0)
         {
-            return;
+            yield return new WaitForSeconds(StepSeconds);
+            while (zfMonoBehaviourSingleton<MessageManager>.Instance.Busy)
+            {
+                yield return null;
+            }
+            if (paused || holder.CurrentGameGuid != gameId)
+            {
+                yield break;
+            }
+            Step(holder, moves.Dequeue());
         }
-        nextStep = Time.time + StepSeconds;
-        var move = moves.Dequeue();
+    }
+
+    private void Step(GameHolderBase<garvoVo.Logic.BDD.Model.Game, garvoVo.Logic.BDD.Model.Player, garvoVo.Logic.BDD.Model.Statistics> holder, garvoVoMessageBase move)
+    {
         var endTurn = move as RequestEndTurnMessage;
         var notifiedEndTurn = move as NotifyEndTurnMessage;
         if (endTurn != null || notifiedEndTurn != null)
