@@ -187,6 +187,8 @@ namespace Assets.Scripts.Commands
         {
             var def = new Deferred<Exception>();
             RebuildGame();
+            // Moves of a turn left unfinished were never sent: the game goes on as it is held.
+            zfMonoBehaviourSingleton<MessageManager>.Instance.QueuedServerMessages.Clear();
             var holder = GameHolderBase<TGame, TPlayer, TStats>.Instance;
             GameData<TGame, TPlayer, TStats> data;
             if (!holder.Games.TryGetValue(game.Id, out data))
