@@ -140,6 +140,7 @@ namespace BDD.Tests.Host
         {
             Play("click Canvas/TopPanel/MatchMaker", FindGame, "click Canvas/Game/MenuButton", ToMenu, "notify");
             Assert.Contains("Canvas/Menu/RunningPanel/Online/Game \"" + Server.Id + " running\"", screen);
+            Assert.DoesNotContain("Canvas/TopPanel/Timer", screen);
             Then("click Canvas/Menu/RunningPanel/Play", "click Canvas/Menu/MainPanel/LocalGame", "notify " + Server.Id);
             Assert.Equal(Server.Id, Current.Data.Id);
             Assert.Contains("Canvas/TopPanel/Timer", screen);

@@ -32,6 +32,11 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
     {
         State = state;
         SetVictoryState(false);
+        // The menu shows no game's turn time.
+        if (state == GameState.InMenu)
+        {
+            timer.text = string.Empty;
+        }
     }
 
     protected void SetVictoryState(bool canClaim)
