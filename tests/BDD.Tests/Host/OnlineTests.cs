@@ -48,16 +48,24 @@ namespace BDD.Tests.Host
             return screen;
         }
 
-        // An online game found with the server's turn time, and its first turn played: the front card
-        // planted, a BlueBean offered.
+        // An online game found with the server's turn time, and its first turn played: two cards planted
+        // (the second onto the first when they are alike), a BlueBean offered.
         static void FirstTurn(int turnSeconds)
         {
             Play();
             GameServer.Instance.TurnTimeSeconds = turnSeconds;
             Then("click Canvas/TopPanel/MatchMaker", FindGame);
-            string front = screen.Split('\n').Last(line => line.StartsWith(Hand)).Trim();
-            Then("drag " + front + " Canvas/Game/Fields/Left/Field0", EndTurn,
+            BeanType first = Current.Data.Players[Current.Data.PlayerOneID].Hand[0];
+            Then("drag " + Front() + " Canvas/Game/Fields/Left/Field0");
+            BeanType second = Current.Data.Players[Current.Data.PlayerOneID].Hand[0];
+            Then("drag " + Front() + " Canvas/Game/Fields/Left/Field" + (first == second ? 0 : 1), EndTurn,
                 "click Canvas/Game/GiftPanel/Center/BlueBean", EndTurn);
+        }
+
+        // The hand's front card: the last under the active slot.
+        static string Front()
+        {
+            return screen.Split('\n').Last(line => line.StartsWith(Hand)).Trim();
         }
 
         static GameData<Game, Player, Statistics> Current
@@ -88,11 +96,11 @@ namespace BDD.Tests.Host
         public void TheTurnIsSentToTheServerAtItsEnd()
         {
             FirstTurn(60);
-            Assert.Equal(new[] { typeof(RequestPlaceHandPlantMessage), typeof(RequestEndTurnMessage),
+            Assert.Equal(new[] { typeof(RequestPlaceHandPlantMessage), typeof(RequestPlaceHandPlantMessage), typeof(RequestEndTurnMessage),
                 typeof(RequestCompleteIntegerMessage), typeof(RequestEndTurnMessage) },
                 Server.NetworkGameInfos.GameMessages.Select(m => m.GetType()));
             Assert.Equal(Server.PlayerTwoID, Server.CurrentPlayer);
-            Assert.Equal(Server.Players[Server.PlayerOneID].Fields[0], Current.Data.Players[Server.PlayerOneID].Fields[0]);
+            Assert.Equal(Server.Players[Server.PlayerOneID].Fields, Current.Data.Players[Server.PlayerOneID].Fields);
             Assert.Empty(MessageManager.Instance.QueuedServerMessages);
         }
 
@@ -131,7 +139,7 @@ namespace BDD.Tests.Host
             Assert.Contains("Canvas/Menu/RunningPanel/Replays/Replay \"" + Server.Id + "\"", screen);
             Then("click Canvas/Menu/RunningPanel/Replays/Replay");
             Assert.Contains("Canvas/Game/ReplayControls/Pause [button]", screen);
-            Assert.Equal(Server.Players[Server.PlayerOneID].Fields[0], Current.Data.Players[Server.PlayerOneID].Fields[0]);
+            Assert.Equal(Server.Players[Server.PlayerOneID].Fields, Current.Data.Players[Server.PlayerOneID].Fields);
             Assert.Equal(BeanType.BlueBean, Current.Data.CurrentGiftCard);
         }
 
