@@ -51,6 +51,7 @@ namespace Host
             YesNo(canvas, managers);
             ParentalLock(canvas, managers);
             LoadingBlocker(canvas, managers);
+            Online(canvas, managers, game);
             Add<MovementLayerManager>(Make("Moving", canvas));
             GameObject intro = Make("Intro", canvas);
             Add<IntroManagerBase<Game, Player, Statistics>>(intro);
@@ -360,6 +361,11 @@ namespace Host
             menu.RunningPanel = Hidden(Make("RunningPanel", screen.transform));
             menu.RunningGamesList = Add<Text>(Make("Games", menu.RunningPanel.transform));
             Click(Make("Play", menu.RunningPanel.transform), menu.PlayClicked);
+            menu.OnlineGamesList = Make("Online", menu.RunningPanel.transform).transform;
+            menu.ReplaysList = Make("Replays", menu.RunningPanel.transform).transform;
+            menu.EntryPrefab = Prefab("Entry");
+            Add<Text>(menu.EntryPrefab);
+            Add<Button>(menu.EntryPrefab);
             var tutorial = Add<TutorialMenuManager>(screen);
             tutorial.FocusButton = Click(Make("Tutorial", menu.MainPanel.transform), tutorial.StartTutorial);
             tutorial.TutorialImage = Add<Image>(tutorial.FocusButton.gameObject);
@@ -388,7 +394,26 @@ namespace Host
             top.timer = Add<Text>(Make("Timer", panel.transform));
             top.VictoryButton = Hidden(Make("Victory", panel.transform));
             Click(top.VictoryButton, top.VictoryClicked);
+            Click(Make("MatchMaker", panel.transform), top.MatchMakerClicked);
             Click(Make("Back", panel.transform), top.BackClicked);
+        }
+
+        // What online games need: the matchmaking panel, push notifications, the next-game button and the
+        // replay controls (the loading blocker is built beside the yes/no panel).
+        private static void Online(Transform canvas, GameObject managers, MainGameScreenManager game)
+        {
+            var matchmaking = Add<MatchmakingSelectManager>(managers);
+            matchmaking.Panel = Hidden(Make("Matchmaking", canvas));
+            Click(Make("BeanDozer", matchmaking.Panel.transform), matchmaking.SearchClicked);
+            Add<OneSignalInit>(managers);
+            GameObject nextGame = Make("NextGame", game.transform);
+            var next = Add<GoToNextGameManager>(nextGame);
+            next.Button = Hidden(Make("Button", nextGame.transform));
+            Click(next.Button, next.NextClicked);
+            next.Count = Add<Text>(Make("Count", next.Button.transform));
+            var replay = managers.GetComponent<ReplayManager>();
+            replay.Controls.transform.SetParent(game.transform, false);
+            Click(Make("Pause", replay.Controls.transform), replay.Pause);
         }
 
         private static CanvasGroup SmallProfile(Transform canvas, zfTransitionQueueManager transitions)

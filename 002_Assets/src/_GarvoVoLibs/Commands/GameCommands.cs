@@ -187,6 +187,8 @@ namespace Assets.Scripts.Commands
         {
             var def = new Deferred<Exception>();
             RebuildGame();
+            // Moves of a turn left unfinished were never sent: the game goes on as it is held.
+            zfMonoBehaviourSingleton<MessageManager>.Instance.QueuedServerMessages.Clear();
             var holder = GameHolderBase<TGame, TPlayer, TStats>.Instance;
             GameData<TGame, TPlayer, TStats> data;
             if (!holder.Games.TryGetValue(game.Id, out data))
@@ -252,6 +254,7 @@ namespace Assets.Scripts.Commands
         protected override void RebuildGame()
         {
             NetworkGameInfos infos = game.NetworkGameInfos;
+            MetaGameInfos meta = game.MetaGameInfos;
             game = CreateGameFromAddtionalData(game);
             game.NetworkGameInfos = infos;
             StartGame(game);
@@ -259,6 +262,8 @@ namespace Assets.Scripts.Commands
             {
                 HandleReloadMessageManagerMessage(message);
             }
+            // The server's turn time and due time stand, not the ones of the moment it was rebuilt.
+            meta.ValueCopy(game.MetaGameInfos);
         }
     }
 
@@ -334,7 +339,7 @@ namespace Assets.Scripts.Commands.Requests
             MessageManager.GameHub.Game(signal).Done(reply =>
             {
                 AdditionalGameSetupStep(reply.Game);
-                zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReloadGame(reply.Game, false);
+                zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.ReloadGame(reply.Game);
                 def.Resolve();
             }).Fail(e => def.Reject(e));
             return def.Promise();
