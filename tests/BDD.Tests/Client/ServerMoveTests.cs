@@ -37,6 +37,9 @@ namespace BDD.Tests.Client
             new GameObject("OnlinePlay").AddComponent<OnlinePlayManagerBase<Game, Player, Statistics>>();
             menu = new GameObject("Menu").AddComponent<MenuManager>();
             menu.RunningGamesList = new GameObject("RunningGames").AddComponent<Text>();
+            menu.EntryPrefab = new GameObject("Entry");
+            menu.EntryPrefab.AddComponent<Text>();
+            menu.EntryPrefab.AddComponent<Button>();
             menu.MainPanel = new GameObject("MainPanel");
             menu.RunningPanel = new GameObject("RunningPanel");
             nextGame = new GameObject("NextGame").AddComponent<GoToNextGameManager>();
@@ -74,7 +77,7 @@ namespace BDD.Tests.Client
             Assert.Empty(manager.Shown);
             Assert.False(manager.Busy);
             // The menu is open, so the game's entry in the running games is shown anew.
-            Assert.Contains("one vs two, running", menu.RunningGamesList.transform.GetChild(0).GetChild(0).GetComponent<Text>().text);
+            Assert.Contains("one vs two, running", menu.RunningGamesList.transform.GetChild(0).GetComponent<Text>().text);
         }
 
         [Fact]

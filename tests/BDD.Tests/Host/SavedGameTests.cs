@@ -76,7 +76,7 @@ namespace BDD.Tests.Host
             Assert.Null(UserInput.Handle("quit"));
 
             string screen = Run("click Canvas/Menu/MainPanel/Running");
-            Assert.Contains("Canvas/Menu/RunningPanel/Games/Game/Label \"Player vs AI, running, started ", screen);
+            Assert.Contains("Canvas/Menu/RunningPanel/Games/Game \"Player vs AI, running, started ", screen);
             screen = UserInput.Handle("click Canvas/Menu/RunningPanel/Games/Game");
             Assert.Equal(left.Id, Current.Id);
             Assert.Equal(left.Players[left.PlayerOneID].Hand, Current.Players[left.PlayerOneID].Hand);

@@ -70,29 +70,14 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
     /// </summary>
     public void UpdateGame(Guid gameId)
     {
-        var old = new List<GameObject>();
-        foreach (Transform entry in RunningGamesList.transform)
-        {
-            old.Add(entry.gameObject);
-        }
-        foreach (var entry in old)
-        {
-            Destroy(entry);
-        }
+        ClearEntries(RunningGamesList.transform);
         foreach (var game in GameHolderBase<TGame, TPlayer, TStats>.Instance.Games.Values)
         {
             var bddGame = (Game)(object)game.Data;
-            var entry = new GameObject("Game");
-            entry.AddComponent<RectTransform>();
-            entry.transform.SetParent(RunningGamesList.transform, false);
             TGame data = game.Data;
-            entry.AddComponent<Button>().onClick.AddListener(() => ReloadGame(data));
-            var label = new GameObject("Label");
-            label.AddComponent<RectTransform>();
-            label.transform.SetParent(entry.transform, false);
-            label.AddComponent<Text>().text = string.Join(" vs ", bddGame.PlayerGuidsSorted.Select(id => bddGame.Players[id].Name).ToArray())
+            AddEntry(RunningGamesList.transform, "Game", string.Join(" vs ", bddGame.PlayerGuidsSorted.Select(id => bddGame.Players[id].Name).ToArray())
                 + (game.Data.MetaGameInfos.GameEnded ? ", ended" : ", running")
-                + ", started " + game.Data.MetaGameInfos.GameStartDate.ToLocalTime().ToString("yyyy-MM-dd HH:mm");
+                + ", started " + game.Data.MetaGameInfos.GameStartDate.ToLocalTime().ToString("yyyy-MM-dd HH:mm"), () => ReloadGame(data));
         }
     }
 
