@@ -35,7 +35,8 @@ public class CardDragHandler : MonoBehaviour,
     public bool HandCard { get; set; }
     /// <summary>
     /// Set by DragSuccess and read in OnEndDrag to choose between snapping back and keeping the
-    /// drop. It is only reset when a gift-ribbon card hits a discard slot.
+    /// drop. Every drag starts without it, so a refused drop of a card that has been dropped
+    /// before snaps back too.
     /// </summary>
     private bool dragsuccess = false;
 
@@ -156,6 +157,7 @@ public class CardDragHandler : MonoBehaviour,
         SoundManager.Instance.Play("Drag");
         // The parent, position and sibling index are saved before reparenting so OnEndDrag can put
         // the card back into the same place.
+        dragsuccess = false;
         startParentTransform = transform.parent;
         startPosition = transform.position;
         startIndex = transform.GetSiblingIndex();

@@ -195,6 +195,8 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
 
         card.GetComponent<RectTransform>().anchoredPosition = new Vector2(position, 0);
         card.name = name;
+        // A pooled card may have been a gift with its ribbon on; a hand card shows none.
+        card.GetComponent<CardDragHandler>().SetGiftMarker(false);
 
         card.GetComponent<CardDragHandler>().DragTriggerDir = activeCard ? DragTriggerDir.Up : DragTriggerDir.None;
     }
@@ -286,6 +288,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
                                    card.transform.SetAsFirstSibling();
 
                                    card.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -(100);
+                                   card.GetComponent<CardDragHandler>().SetGiftMarker(false);
                                    RearrangeCards();
                                });
             accTime += zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 0.5f * speed;

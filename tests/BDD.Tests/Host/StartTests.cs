@@ -241,6 +241,32 @@ namespace BDD.Tests.Host
         }
 
         [Fact]
+        public void ANewlyDrawnHandCardShowsNoGiftRibbon()
+        {
+            // Player 2 counters the BlueBean offer with a SoyBean, which Player 1 takes: Player 1's gifts
+            // are that SoyBean (with the ribbon) and the three drafted cards, another SoyBean among them.
+            string screen = Play(4, SameDevice, Continue, "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
+                "click Canvas/Game/GiftPanel/Center/BlueBean", EndTurn, Continue,
+                "click Canvas/Game/GiftPanel/Center/SoyBean", EndTurn, Continue, EndTurn, Continue,
+                "drag " + Hand + "SoyBean Canvas/Game/GiftPanel/Remote/Drop", EndTurn, Continue,
+                "drag " + Gifts + "Cards/SoyBean#2 " + Gifts + "Discard", "drag " + Gifts + "Cards/BlueBean#2 " + Field + "2",
+                "drag " + Gifts + "Cards/SoyBean " + Field + "1", "drag " + Gifts + "Cards/BlueBean " + Field + "2", EndTurn);
+            Assert.Contains("Canvas/Game/Hand/Slot/SoyBean\n", screen.Replace("\r", ""));
+            Assert.DoesNotContain("Canvas/Game/Hand/Slot/SoyBean/GiftRibbon", screen);
+        }
+
+        [Fact]
+        public void AGiftDroppedOnAFieldThatRefusesItGoesBackToTheGiftsToPlace()
+        {
+            // The AI offers a BlackEyedBean, which is taken and given; a GardenBean field refuses it.
+            string screen = Play(1, PlaceGifts.Concat(new[] { EndTurn, "click " + Gifts + "KeepBonus", EndTurn, EndTurn,
+                "drag " + Gifts + "Cards/BlackEyedBean " + Field + "0" }).ToArray());
+            Assert.Contains(Gifts + "Cards/BlackEyedBean", screen);
+            Assert.DoesNotContain("Canvas/Moving/", screen);
+            Assert.Equal(new[] { BeanType.BlackEyedBean }, Current.Data.GiftsToPlace[Me.Id]);
+        }
+
+        [Fact]
         public void AGameOfTwoPlayersOnOneDeviceEndsWhenTheOtherPlayerPlacesTheLastGift()
         {
             Play(1, SameDevice, Continue, "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
