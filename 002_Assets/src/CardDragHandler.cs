@@ -155,9 +155,9 @@ public class CardDragHandler : MonoBehaviour,
     {
         zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Hide();
         SoundManager.Instance.Play("Drag");
+        dragsuccess = false;
         // The parent, position and sibling index are saved before reparenting so OnEndDrag can put
         // the card back into the same place.
-        dragsuccess = false;
         startParentTransform = transform.parent;
         startPosition = transform.position;
         startIndex = transform.GetSiblingIndex();
