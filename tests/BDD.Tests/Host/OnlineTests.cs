@@ -116,9 +116,9 @@ namespace BDD.Tests.Host
         [Fact]
         public void OnceTheOtherPlayersTimeRanOutTheWinIsClaimedAndTheReplayKept()
         {
-            FirstTurn(1);
+            FirstTurn(3);
             Assert.DoesNotContain("Canvas/TopPanel/Victory", screen);
-            Thread.Sleep(1100);
+            Thread.Sleep(3100);
             Then("", "click Canvas/TopPanel/Victory");
             Assert.Contains("Canvas/Game/GameOver/Right/Lost", screen);
             Assert.True(Server.MetaGameInfos.GameEnded);
@@ -132,8 +132,8 @@ namespace BDD.Tests.Host
         [Fact]
         public void AKeptReplayIsWatchedFromTheMenu()
         {
-            FirstTurn(1);
-            Thread.Sleep(1100);
+            FirstTurn(3);
+            Thread.Sleep(3100);
             Then("", "click Canvas/TopPanel/Victory", "click Canvas/Game/GameOver/KeepReplay",
                 "click Canvas/Game/GameOver/Quit", "click Canvas/Menu/MainPanel/Running");
             Assert.Contains("Canvas/Menu/RunningPanel/Replays/Replay \"" + Server.Id + "\"", screen);
