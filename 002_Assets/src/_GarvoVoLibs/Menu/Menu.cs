@@ -268,8 +268,7 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
     {
         var holder = GameHolder.Instance;
         // Only a game on screen has other games beside it.
-        int waiting = holder.CurrentGameGuid == Guid.Empty ? 0 : holder.Games.Values.Count(g => g.Data.Id != holder.CurrentGameGuid
-            && !g.Data.MetaGameInfos.GameEnded && g.LocalPlayers.Contains(g.Data.CurrentPlayer));
+        int waiting = holder.CurrentGameGuid == Guid.Empty ? 0 : holder.Games.Values.Count(WaitsHere);
         Count.text = waiting.ToString();
         Button.SetActive(waiting > 0);
     }
@@ -279,15 +278,20 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
         UpdateData();
     }
 
+    // Another game than the one on screen, still running, that waits for a player of this device.
+    private static bool WaitsHere(GameData<Game, Player, Statistics> game)
+    {
+        return game.Data.Id != GameHolder.Instance.CurrentGameGuid && !game.Data.MetaGameInfos.GameEnded
+            && game.LocalPlayers.Contains(game.Data.CurrentPlayer);
+    }
+
     /// <summary>
     /// Opens the next game that waits for a move here: a local game as it is held, an online game
     /// from the server.
     /// </summary>
     public void NextClicked()
     {
-        var holder = GameHolder.Instance;
-        var next = holder.Games.Values.First(g => g.Data.Id != holder.CurrentGameGuid
-            && !g.Data.MetaGameInfos.GameEnded && g.LocalPlayers.Contains(g.Data.CurrentPlayer));
+        var next = GameHolder.Instance.Games.Values.First(WaitsHere);
         if (next.IsLocal)
         {
             MenuScreenManagerBase<Game, Player, Statistics>.Instance.ReloadGame(next.Data);
