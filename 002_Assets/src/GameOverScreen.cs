@@ -97,11 +97,12 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
             MessageManager.GameHub.ArchiveGame(new GuidSignal(gameData.Data.Id));
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(gameData.Data.Id);
         }
-        // The ended game's saved state is dropped, so that the next start does not offer it again.
-        UnifiedIO.File.Delete("/games/" + gameData.Data.Id + ".gam");
 
 
         zfMonoBehaviourSingleton<Assets.Scripts.GameScreen.MainGameScreenManager>.Instance.ToMainMenuClicked();
+        // The ended game's saved state, which leaving has just written for a game still held, is
+        // dropped, so that the next start does not offer it again.
+        UnifiedIO.File.Delete("/games/" + gameData.Data.Id + ".gam");
         // The replay is removed when the toggle is shown but left off.
         if (ReplayToggle.gameObject.activeSelf && !ReplayToggle.isOn) {
             Assets._GarvoVoLibs.Net.Net.Social.RemoveReplayFromAccount(new RemoveReplayFromAccountSignal("bdd", gameData.Data.Id));

@@ -141,6 +141,11 @@ namespace BDD.Tests.Host
             Assert.Contains("Canvas/Game/ReplayControls/Pause [button]", screen);
             Assert.Equal(Server.Players[Server.PlayerOneID].Fields, Current.Data.Players[Server.PlayerOneID].Fields);
             Assert.Equal(BeanType.BlueBean, Current.Data.CurrentGiftCard);
+
+            // Once left, the replay is listed as a replay only, not as a game to play on.
+            Then("click Canvas/Game/MenuButton", ToMenu, "click Canvas/Menu/MainPanel/Running");
+            Assert.Contains("Canvas/Menu/RunningPanel/Replays/Replay", screen);
+            Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace BDD.Tests.Host
             {
                 screen = UserInput.Handle(line);
                 Assert.DoesNotContain("error:", screen);
+                Assert.DoesNotContain("not on screen", screen);
             }
             return screen;
         }
@@ -102,6 +103,17 @@ namespace BDD.Tests.Host
             Run("click Canvas/Menu/MainPanel/Running", "click Canvas/Menu/RunningPanel/Games/Game", "click Canvas/Game/MenuButton",
                 "click Canvas/Game/GameMenu/Surrender", "click Canvas/YesNo/Yes", "click Canvas/Game/GameOver/Quit", "quit");
             string screen = Run("click Canvas/Menu/MainPanel/Running");
+            Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
+        }
+
+        [Fact]
+        public void AGameOfTwoPlayersOnOneDeviceThatEndedIsListedInItsRunOnly()
+        {
+            string screen = Run("click Canvas/Menu/MainPanel/SameDevice", "click Canvas/Game/NewTurn/BottomBar", "click Canvas/Game/MenuButton",
+                "click Canvas/Game/GameMenu/Surrender", "click Canvas/YesNo/Yes", "click Canvas/Game/GameOver/Quit", "click Canvas/Menu/MainPanel/Running");
+            Assert.Contains("Canvas/Menu/RunningPanel/Games/Game \"Player vs Player 2, ended, started ", screen);
+            UserInput.Handle("quit");
+            screen = Run("click Canvas/Menu/MainPanel/Running");
             Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
         }
 

@@ -591,6 +591,11 @@ namespace Assets.Scripts.GameScreen
 
 				zfMonoBehaviourSingleton<AchievementsManager>.Instance.UnlockQueuedAchievements(true, true);
 
+				// A replay (shown as reloading) is held only while it is on screen.
+				if (Reloading)
+				{
+					zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.CurrentGameGuid);
+				}
 				// Clearing the current guid stops OnApplicationFocus from saving a game that has
 				// been left.
 				zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.CurrentGameGuid = Guid.Empty;
