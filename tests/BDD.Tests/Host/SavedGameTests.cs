@@ -45,22 +45,6 @@ namespace BDD.Tests.Host
             Environment.SetEnvironmentVariable("BDD_DATA", previous);
         }
 
-        // A new run of the program fed the lines; the last screen.
-        static string Run(params string[] lines)
-        {
-            EngineLoop.Reset();
-            Scene.Build();
-            ((MenuManager)MenuManager.Instance).RandomSeed = 1;
-            string screen = UserInput.Start();
-            foreach (string line in lines)
-            {
-                screen = UserInput.Handle(line);
-                Assert.DoesNotContain("error:", screen);
-                Assert.DoesNotContain("not on screen", screen);
-            }
-            return screen;
-        }
-
         static Game Current
         {
             get { return GameHolder.Instance.GetCurrentGameData().Data; }
@@ -70,13 +54,13 @@ namespace BDD.Tests.Host
         public void AGameLeftByQuitIsListedAndResumedByTheNextRun()
         {
             // Seed 1 against the AI: plant, offer a BlueBean, give it; the gifts wait to be placed.
-            Run("click Canvas/Menu/MainPanel/LocalGame", "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
+            StartTests.Play(1, "click Canvas/Menu/MainPanel/LocalGame", "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
                 "click Canvas/Game/GiftPanel/Center/BlueBean", EndTurn,
                 "drag Canvas/Game/GiftPanel/Local/Holder/BlueBean Canvas/Game/GiftPanel/Remote/Drop", EndTurn);
             Game left = Current;
             Assert.Null(UserInput.Handle("quit"));
 
-            string screen = Run("click Canvas/Menu/MainPanel/Running");
+            string screen = StartTests.Play(1, "click Canvas/Menu/MainPanel/Running");
             Assert.Contains("Canvas/Menu/RunningPanel/Games/Game \"Player vs AI, running, started ", screen);
             screen = UserInput.Handle("click Canvas/Menu/RunningPanel/Games/Game");
             Assert.Equal(left.Id, Current.Id);
@@ -99,21 +83,21 @@ namespace BDD.Tests.Host
         [Fact]
         public void AResumedGameThatEndedIsNotOfferedAgain()
         {
-            Run("click Canvas/Menu/MainPanel/LocalGame", "quit");
-            Run("click Canvas/Menu/MainPanel/Running", "click Canvas/Menu/RunningPanel/Games/Game", "click Canvas/Game/MenuButton",
+            StartTests.Play(1, "click Canvas/Menu/MainPanel/LocalGame", "quit");
+            StartTests.Play(1, "click Canvas/Menu/MainPanel/Running", "click Canvas/Menu/RunningPanel/Games/Game", "click Canvas/Game/MenuButton",
                 "click Canvas/Game/GameMenu/Surrender", "click Canvas/YesNo/Yes", "click Canvas/Game/GameOver/Quit", "quit");
-            string screen = Run("click Canvas/Menu/MainPanel/Running");
+            string screen = StartTests.Play(1, "click Canvas/Menu/MainPanel/Running");
             Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
         }
 
         [Fact]
         public void AGameOfTwoPlayersOnOneDeviceThatEndedIsListedInItsRunOnly()
         {
-            string screen = Run("click Canvas/Menu/MainPanel/SameDevice", "click Canvas/Game/NewTurn/BottomBar", "click Canvas/Game/MenuButton",
+            string screen = StartTests.Play(1, "click Canvas/Menu/MainPanel/SameDevice", "click Canvas/Game/NewTurn/BottomBar", "click Canvas/Game/MenuButton",
                 "click Canvas/Game/GameMenu/Surrender", "click Canvas/YesNo/Yes", "click Canvas/Game/GameOver/Quit", "click Canvas/Menu/MainPanel/Running");
             Assert.Contains("Canvas/Menu/RunningPanel/Games/Game \"Player vs Player 2, ended, started ", screen);
             UserInput.Handle("quit");
-            screen = Run("click Canvas/Menu/MainPanel/Running");
+            screen = StartTests.Play(1, "click Canvas/Menu/MainPanel/Running");
             Assert.DoesNotContain("Canvas/Menu/RunningPanel/Games/Game", screen);
         }
 

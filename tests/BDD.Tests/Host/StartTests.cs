@@ -43,7 +43,7 @@ namespace BDD.Tests.Host
         };
 
         // A new run of the program with the menu's games on the given seed, fed the lines; the last screen.
-        static string Play(int seed, params string[] lines)
+        internal static string Play(int seed, params string[] lines)
         {
             EngineLoop.Reset();
             Scene.Build();
