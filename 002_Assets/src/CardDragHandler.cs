@@ -77,6 +77,11 @@ public class CardDragHandler : MonoBehaviour,
 		startMousePosition = Input.mousePosition;
         DragState = DragState.TriggerDist;
         draggedObject = this;
+        // The enclosing ScrollRect takes only the moves of a drag it has seen begin.
+        ScrollRect scrollRect = GetComponentInParent<ScrollRect>();
+        if( scrollRect != null ){
+            scrollRect.SendMessage("OnBeginDrag", eventData );
+        }
         // A card with DragTriggerDir None still enters TriggerDist, but OnDrag then never matches
         // an axis and hands every move to the ScrollRect.
         if(DragTriggerDir == DragTriggerDir.None) return;
@@ -205,6 +210,10 @@ public class CardDragHandler : MonoBehaviour,
     {
         if( blockDrag ){
             return;
+        }
+        ScrollRect scrollRect = GetComponentInParent<ScrollRect>();
+        if( scrollRect != null ){
+            scrollRect.SendMessage("OnEndDrag", eventData );
         }
         if( DragState == DragState.Dragging && !dragsuccess ){
             SoundManager.Instance.Play("ReleaseCard");

@@ -25,14 +25,13 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
 
     private Vector3 originOffset;
     /// <summary>
-    /// Resets the shared counters for a new explosion, so a second call replaces the promise
-    /// tracked by an earlier one.
+    /// Hands a new explosion its promise and coin count; the coins of an earlier explosion still
+    /// count towards the earlier promise.
     /// </summary>
     public Promise CoinExplosion(int coins, int pennies, Transform origin, bool isLocal, System.Action coinAction, System.Action pennyAction, Vector3 originOffset) {
         var def = new Deferred();
 
         currentDef = def;
-        scoredCoins = 0;
         // With zero coins and zero pennies, the promise is resolved by the one-second effect timer
         // instead of by a landing coin.
         currentCoinCount = coins + pennies;
@@ -44,10 +43,19 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
 
     private Deferred currentDef;
     private int currentCoinCount;
-    private int scoredCoins;
 
 	public void CoinExplosion(int coinAmount, int pennyAmount, Transform startTarget, Transform coinEndTarget, Transform pennyEndTarget, System.Action coinAction, System.Action pennyAction, bool isLocal)
 	{
+        // This explosion's own promise and count, which a later explosion does not change.
+        Deferred def = currentDef;
+        int coinCount = currentCoinCount;
+        int landed = 0;
+        System.Action coinLanded = () => {
+            // The promise resolves one second after the last tracked coin lands.
+            if (++landed >= coinCount) {
+                Run.After(1.0f, () => { def.Resolve(); });
+            }
+        };
         var fx = TrashMan.spawn(Prefabholder.Instance.fxBohnusExplosion);
         fx.transform.SetParent(startTarget);
         fx.transform.localPosition = Vector3.zero;
@@ -61,8 +69,8 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
 
         Run.After(1.0f, () => {
             TrashMan.despawn(fx);
-            if (currentCoinCount == 0) {
-                currentDef.Resolve();
+            if (coinCount == 0) {
+                def.Resolve();
             }
         });
 
@@ -83,20 +91,20 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
             var duration = UnityEngine.Random.value * 0.5f + 0.01f;
 
             Run.After(duration, () => {
-                StartCoroutine(Move(t, startPos, controlPos, coinEndPos, coinAction));
+                StartCoroutine(Move(t, startPos, controlPos, coinEndPos, coinAction, coinLanded));
             });
         }
         for (int i = 0; i < pennyAmount; i++) {
             Vector3 controlPos = GetCirclePoint(startPos, Radius, ((i + 1) / Mathf.Max(pennyAmount, UnityEngine.Random.value * 10)), isLocal);
             var agent = TrashMan.spawn(Penny, startPos);
-            agent.transform.SetParent(startTarget);
+            agent.transform.SetParent(MovementLayerManager.Instance.transform);
             agent.transform.localScale = Vector3.zero;
             Transform t = agent.transform;
 
             var duration = UnityEngine.Random.value * 0.5f + 0.01f;
 
             Run.After(duration, () => {
-                StartCoroutine(Move(t, startPos, controlPos, pennyEndPos, pennyAction));
+                StartCoroutine(Move(t, startPos, controlPos, pennyEndPos, pennyAction, coinLanded));
             });
         }
 	}
@@ -119,7 +127,7 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
         return Vector3.Lerp(a, b, t);
     }
 
-    private IEnumerator Move(Transform entity, Vector3 startPos, Vector3 controlPos, Vector3 endPos, System.Action finishAction) {
+    private IEnumerator Move(Transform entity, Vector3 startPos, Vector3 controlPos, Vector3 endPos, System.Action finishAction, System.Action landedAction) {
         float timer = 0f;
         entity.transform.localScale = Vector3.one;
         while (timer < 1f) {
@@ -136,12 +144,8 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
             Run.After(0f, finishAction);
         }
 
-        if (currentDef != null && currentDef.IsResolved == false) {
-            ++scoredCoins;
-            // The promise resolves one second after the last tracked coin lands.
-            if (scoredCoins >= currentCoinCount) {
-                Run.After(1.0f, () => { currentDef.Resolve(); });
-            }
+        if (landedAction != null) {
+            landedAction();
         }
     }
 
@@ -171,7 +175,7 @@ public class CoinManager : zfMonoBehaviourSingleton<CoinManager> {
         StartCoroutine(Move(go.transform, start, center, end, () => {
             MainGameScreenManager.Instance.AddScore(!isLocal, 100);
             def.Resolve();
-        }));
+        }, null));
         return def.Promise();
     }
 

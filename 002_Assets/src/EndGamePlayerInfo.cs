@@ -36,15 +36,15 @@ public class EndGamePlayerInfo : MonoBehaviour
 		}
 		PlayerName.text = name;
 
-		// -1 matches no index, so every rank image stays hidden when there are no rating results.
+		// -1 matches no index, so every rank image stays hidden when there is no rating result for
+		// this player.
 		int rankIndex = -1;
 		var elo = GameHolder.Instance.GetCurrentGameData().Data.NetworkGameInfos == null ? null :
 			GameHolder.Instance.GetCurrentGameData().Data.NetworkGameInfos.EloMatchResults;
 
-		if (elo != null)
+		if (elo != null && elo.Any(res => res.AccountId == player.Id))
 		{
 			var result = elo.FirstOrDefault(res => res.AccountId == player.Id);
-			// If the player has no result, FirstOrDefault gives null and these lines throw.
 			OldElo.text = result.CurrentPlayerRank.PublicRating.ToString();
 			NewElo.text = result.NewPlayerRank.PublicRating.ToString();
 			// Takes the digits after the first four characters of the rank name as the image
@@ -69,8 +69,8 @@ public class EndGamePlayerInfo : MonoBehaviour
         else
             Score.text = "$" + player.ScorePlayer().ToString("0.00");
 
-		// Each Setup call adds one more listener, so calling it twice opens the profile twice per
-		// click.
+		// The listener of an earlier Setup is dropped, so a click opens only this player's profile.
+		ProfileButton.onClick.RemoveAllListeners();
 		ProfileButton.onClick.AddListener(()=>{
 			zfMonoBehaviourSingleton<SmallProfileManager>._.Init(GameHolder.Instance.GetCurrentGameData().AiPlayers.Contains(player.Id), GameHolder.Instance.GetCurrentGameData().IsLocal, player.Id, player.Name, player.ImageUrl, player.Id == zfMonoBehaviourSingleton<AccountInformationHolder>._.Id, true, false);
 			zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("EnterSmallProfile");

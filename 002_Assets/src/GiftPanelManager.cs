@@ -512,10 +512,10 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 		for (int i = 0; i < holder.childCount; i++) {
 			Transform card = holder.GetChild (i);
 			Vector2 pos = new Vector2 (0, posAndRot [i].x);
-			// The current angle is matched to the target's side of 0. A card above 180 keeps the
-			// wrapped target, and any other card gets the target minus 360, so the rotation tween
-			// does not spin around the long way.
-			Vector3 nuRot = card.localEulerAngles.z > 180 ? Vector3.forward * posAndRot [i].y : Vector3.forward * (posAndRot [i].y - 360);
+			// The current angle is matched to the target's side of 0. A card above 180, or a target
+			// below 180, keeps the target, and any other card gets the target minus 360, so the
+			// rotation tween does not spin around the long way.
+			Vector3 nuRot = card.localEulerAngles.z > 180 || posAndRot [i].y <= 180 ? Vector3.forward * posAndRot [i].y : Vector3.forward * (posAndRot [i].y - 360);
 
 			Go.to (card, GameParameters.Instance.GUIMovementDuration * 0.5f, new GoTweenConfig ().vector2Prop ("anchoredPosition", pos).localEulerAngles(nuRot).setDelay (delay).onIterationStart ((AbstractGoTween tween) => {
 				MonoBehaviourSingleton<SoundManager>.Instance.Play ("DealCard");
@@ -576,7 +576,7 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 				// A card from a dealt holder closes the gap in the turn player's holder. A card
 				// from anywhere else re-lays the card slots.
 				if (rearrangeHolder) {
-					RearrangeCards (!isLocalTurn);
+					RearrangeCards (isLocalTurn);
 				} else {
 					CardSlotsManager.Instance.RearrangeCards ();
 				}

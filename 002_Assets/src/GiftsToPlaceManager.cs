@@ -540,10 +540,10 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 
                 Db.Log("Rearrange Gift " + card.localEulerAngles.z + " --> " + cardrot.z);
 
-                // Dragging is blocked while the card moves and is re-enabled only when its tween
-                // completes. A card that needs no tween stays at None.
+                // Dragging is blocked while the card moves and is re-enabled when its tween
+                // completes. A card that needs no tween can be dragged at once.
                 card.GetComponent<CardDragHandler>().DragTriggerDir = DragTriggerDir.None;
-                if (card.GetComponent<RectTransform>().anchoredPosition != cardpos && card.localEulerAngles !=  cardrot)
+                if (card.GetComponent<RectTransform>().anchoredPosition != cardpos || card.localEulerAngles !=  cardrot)
                 {
                     Go.to(card, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 0.5f, new GoTweenConfig()
                         .vector2Prop("anchoredPosition", cardpos)
@@ -553,6 +553,10 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 							card.GetComponent<CardDragHandler>().DragTriggerDir = DragTriggerDir.Both;
 						})
                     );
+                }
+                else
+                {
+                    card.GetComponent<CardDragHandler>().DragTriggerDir = DragTriggerDir.Both;
                 }
             }
             // Resolves after a full movement duration, which is longer than the half-duration

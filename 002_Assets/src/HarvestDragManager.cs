@@ -124,8 +124,8 @@ public class HarvestDragManager : zfMonoBehaviourSingleton<HarvestDragManager>, 
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		// A token dropped outside a field is despawned. On success the token has already despawned
-		// itself.
+		// A token dropped outside a field, or that never left the trigger distance, is despawned.
+		// On success the token has already despawned itself.
 		if (DragState == DragState.Dragging)
 		{
             if(dragsuccess)
@@ -146,6 +146,8 @@ public class HarvestDragManager : zfMonoBehaviourSingleton<HarvestDragManager>, 
             }
             else
             {
+                if (draggedObject != null)
+                    TrashMan.despawn(draggedObject.gameObject);
                 DragState = DragState.Waiting;
             }
 		}

@@ -141,13 +141,12 @@ public class PlantingFieldManager : MonoBehaviour
             {
                 Db.Log("NOFX!!!!!!!!!!!!!!!!!!");
             }
-        });
 
-        // Delay is still 0 here because the loop runs 0.1s later, so resolution comes one movement
-        // duration after the call, not after the last card.
-        Run.After(delay + zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, () =>
-        {
-            def.Resolve();
+            // Scheduled after the loop, so that delay holds the last card's stagger.
+            Run.After(delay + zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, () =>
+            {
+                def.Resolve();
+            });
         });
         
         return def.Promise();

@@ -1588,7 +1588,7 @@ namespace garvoVo.Logic.BDD.AI
             else
             {
                 // Without history, only this game's entries are trained once in order, then
-                // cleared. The score delta log is not cleared here.
+                // cleared.
                 for (int gameStep = 0; gameStep < inputLog.Count(); gameStep++)
                 {
                     if (useEV)
@@ -1609,6 +1609,7 @@ namespace garvoVo.Logic.BDD.AI
 
                 inputLog.Clear();
                 outputLog.Clear();
+                currentScoreDeltaLog.Clear();
                 predictionAccuracy = 0;
             }
 

@@ -166,12 +166,12 @@ namespace garvoVo.Logic.BDD.Controller {
                     messageManager.InteractionAcceptGift(activeplayer.Id, castedAction.CardType);
                 } else {
                     // Scans preferences from most preferred, index 0, to 7 and looks only at the
-                    // first type not yet offered; it calls the bluff exactly when the offered type
-                    // matches that type. The loop assumes 8 preference entries.
+                    // first type not offered before this offer; it calls the bluff exactly when the
+                    // offered type matches that type. The loop assumes 8 preference entries.
                     for (var idx = 0; idx < 8; idx++) {
                         // Preference values are used directly as indexes into the gift cards, so
                         // each bean type value must be a valid gift card index.
-                        if (game.GiftCards[(int)activeplayer.AutoGiftingPrefs[idx]].OfferReceiver == Guid.Empty) {
+                        if (game.GiftCards[(int)activeplayer.AutoGiftingPrefs[idx]].OfferReceiver == Guid.Empty || castedAction.CardType == activeplayer.AutoGiftingPrefs[idx]) {
                             game.RoundDescription.BoolReply = castedAction.CardType == activeplayer.AutoGiftingPrefs[idx];
                             ActionController.CompleteAction(game, activeplayer, messageManager);
                             break;
@@ -430,7 +430,6 @@ namespace garvoVo.Logic.BDD.Controller {
             // IntegerReply indexes the card among the pending gifts; Integer2Reply is the target
             // field, with -1 meaning discard.
             var card = game.GiftsToPlace[activeplayer.Id][game.RoundDescription.IntegerReply];
-            game.GiftsToPlace[activeplayer.Id].RemoveAt(game.RoundDescription.IntegerReply);
             if (game.RoundDescription.Integer2Reply == -1) {
                 //Discard
                 if (game.CurrentPlayer != game.TurnPlayer) {
@@ -451,15 +450,17 @@ namespace garvoVo.Logic.BDD.Controller {
                 game.BeanCardDiscard.Add(card);
                 messageManager.DisplayCardDiscarded(activeplayer.Id, card);
             } else {
+                CardController.PlantCard(activeplayer, game.RoundDescription.Integer2Reply, card, messageManager);
+
                 // Once the turn player plants the received card from index 0, the card that moves
                 // into that slot may be discarded.
                 if (!game.FirstGiftDiscardable && game.RoundDescription.IntegerReply == 0 && game.CurrentPlayer == game.TurnPlayer) {
                     game.FirstGiftDiscardable = true;
                 }
-
-                CardController.PlantCard(activeplayer, game.RoundDescription.Integer2Reply, card, messageManager);
                 CardController.CheckBohnuses(game, messageManager);
             }
+            // The card leaves the pending gifts only once its discard or planting was allowed.
+            game.GiftsToPlace[activeplayer.Id].RemoveAt(game.RoundDescription.IntegerReply);
 
             // Gift planting repeats until this player's gifts are gone, then passes to the other
             // player only if they still hold gifts.

@@ -130,8 +130,8 @@ namespace garvoVo.Logic.BDD.Model
             // the players.
             this.RoundDescription.ValueCopy(gameCopy.RoundDescription);
 		    gameCopy.GamePhase = this.GamePhase;
-			gameCopy.MetaGameInfos = this.MetaGameInfos;
 			gameCopy.Id = this.Id;
+			gameCopy.TurnSteps = this.TurnSteps;
 			// Shared generator: drawing random numbers in a copy moves the live game's sequence
 			// too.
 			gameCopy.Random = this.Random;
@@ -139,8 +139,7 @@ namespace garvoVo.Logic.BDD.Model
 			{
 				gameCopy.MetaGameInfos = new MetaGameInfos();
 			}
-			// The target first receives this same MetaGameInfos reference and then copies its
-			// values into itself.
+			// The target keeps a MetaGameInfos of its own, so changing it leaves this game's alone.
 			this.MetaGameInfos.ValueCopy(gameCopy.MetaGameInfos);
 			gameCopy.PlayerOneID = this.PlayerOneID;
 			gameCopy.PlayerTwoID = this.PlayerTwoID;

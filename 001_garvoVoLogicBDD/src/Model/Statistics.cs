@@ -29,11 +29,11 @@ namespace garvoVo.Logic.BDD.Model
 		{
 			Statistics firstStats = (Statistics)first;
 			Statistics secondStats = (Statistics)second;
-			// CurrentELOScore is taken from second's HighestELOScore and HighestELOScore is the
+			// CurrentELOScore is taken from second, the newer record, and HighestELOScore is the
 			// larger of the two; every other counter is summed.
 			Statistics combinedStats = new Statistics()
 			{
-				CurrentELOScore = secondStats.HighestELOScore,
+				CurrentELOScore = secondStats.CurrentELOScore,
 				HighestELOScore = firstStats.HighestELOScore > secondStats.HighestELOScore ? firstStats.HighestELOScore : secondStats.HighestELOScore,
 				LostMatches = firstStats.LostMatches + secondStats.LostMatches,
 				PlayedMatches = firstStats.PlayedMatches + secondStats.PlayedMatches,

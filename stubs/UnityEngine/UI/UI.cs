@@ -68,9 +68,17 @@ namespace UnityEngine.UI
     }
 
     // Scrolls nothing; it takes the drags cards hand on to it.
-    public class ScrollRect : UIBehaviour, IDragHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
         public virtual void OnDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
         {
         }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using garvoVo.Logic.BDD.Model;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace BDD.Tests.Host
@@ -135,6 +136,12 @@ namespace BDD.Tests.Host
             string screen = Play(53, LocalGame, "drag " + Hand + "StinkBean " + Field + "0",
                 "drag " + Hand + "ChiliBean " + Field + "0");
             Assert.Contains(Field + "0/ChiliBean", screen);
+            // A tap on the token that never becomes a drag leaves no token behind.
+            var harvest = UserInput.Find("Canvas/Game/Harvest").GetComponent<HarvestDragManager>();
+            var tap = new PointerEventData(EventSystem.current);
+            harvest.OnBeginDrag(tap);
+            harvest.OnEndDrag(tap);
+            Assert.True(HarvestDragManager.draggedObject == null);
             screen = UserInput.Handle("drag Canvas/Game/Harvest " + Field + "0");
             Assert.DoesNotContain(Field + "0/", screen);
             Assert.Empty(Me.Fields[0]);
@@ -213,6 +220,28 @@ namespace BDD.Tests.Host
             Assert.DoesNotContain("Canvas/Game/GiftPanel/Local/Holder/BlueBean", screen);
             Assert.Equal(new[] { BeanType.BlueBean }, Current.Data.GiftsToPlace[Opponent.Id]);
             Assert.Equal(new[] { BeanType.ChiliBean, BeanType.GreenBean }, Current.Data.GiftsToPlace[Me.Id]);
+        }
+
+        [Fact]
+        public void TheCardTheAIGivesFromItsDraftedGiftsLeavesNoGapInItsHolder()
+        {
+            // The AI offers a BlackEyedBean from its ChiliBean, BlackEyedBean and BlueBean.
+            Play(1, PlaceGifts.Concat(new[] { EndTurn, "click " + Gifts + "KeepBonus", EndTurn }).ToArray());
+            Transform holder = UserInput.Find("Canvas/Game/GiftPanel/Remote/Holder").transform;
+            Transform chili = holder.GetChild(0);
+            bool closed = false;
+            Action watch = () => closed |= chili.parent == holder && chili.GetComponent<RectTransform>().anchoredPosition.y == -30f;
+            EngineLoop.OnFrame += watch;
+            try
+            {
+                // Taken: the AI gives the card from the middle, and the ChiliBean moves down beside the BlueBean.
+                Assert.DoesNotContain("error:", UserInput.Handle(EndTurn));
+            }
+            finally
+            {
+                EngineLoop.OnFrame -= watch;
+            }
+            Assert.True(closed);
         }
 
         [Fact]
@@ -320,6 +349,20 @@ namespace BDD.Tests.Host
             screen = UserInput.Handle("click " + Gifts + "KeepBonus");
             screen = UserInput.Handle(EndTurn);
             Assert.Contains("(meanwhile) Canvas/Game/NewTurn/BottomBar/Left/Name \"AI\"", screen);
+        }
+
+        [Fact]
+        public void ACoinExplosionStartedWhileAnotherFliesSettlesBoth()
+        {
+            Play(1, LocalGame);
+            bool first = false, second = false;
+            Transform origin = CoinManager.Instance.transform;
+            CoinManager.Instance.CoinExplosion(2, 1, origin, true, null, null, Vector3.zero).Done(() => first = true);
+            EngineLoop.Frame(0.1f);
+            CoinManager.Instance.CoinExplosion(1, 0, origin, false, null, null, Vector3.zero).Done(() => second = true);
+            UserInput.Handle("");
+            Assert.True(first);
+            Assert.True(second);
         }
 
         [Fact]

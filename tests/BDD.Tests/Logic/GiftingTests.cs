@@ -76,6 +76,21 @@ namespace BDD.Tests.Logic
             Assert.Equal(caller, mm.Game.CurrentPlayer);
         }
 
+        [Theory]
+        [InlineData(BeanType.GardenBean, true)] // the first type of the preferences is called
+        [InlineData(BeanType.RedBean, false)]   // the second is declined while the first is still to offer
+        public void AnAutoGiftingPlayerCallsTheOfferOfItsFirstPreferredType(BeanType offered, bool called)
+        {
+            var mm = Scenario.Gifting(RedSoyBlue);
+            mm.Game.Players[Two].ManualGifting = false;
+
+            mm.RequestCompleteInteger(One, (int)offered);
+            mm.RequestEndTurn(One);
+
+            Assert.DoesNotContain("AcceptGift " + offered, mm.Calls);
+            Assert.Equal(called, mm.Calls.Contains("Bluff") || mm.Calls.Contains("ChooseExactCardToGift " + offered));
+        }
+
         [Fact]
         public void DecliningAnOfferLetsTheDeclinerNameACard()
         {

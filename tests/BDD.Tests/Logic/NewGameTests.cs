@@ -52,6 +52,14 @@ namespace BDD.Tests.Logic
         }
 
         [Fact]
+        public void ACopyOfTheGameSharesItsTurnSteps()
+        {
+            var game = RecordingMessageManager.NewGame(11);
+
+            Assert.Equal(game.GetAllTurnSteps(), new Game(game).GetAllTurnSteps());
+        }
+
+        [Fact]
         public void ADescriptionWithoutExactlyTwoPlayersIsRefused()
         {
             Assert.Throws<Exception>(() => new GameLogicController().CreateNewGame(Description(3)));

@@ -11,7 +11,7 @@ namespace BDD.Tests.Logic
             {
                 PlayedMatches = n, WonMatches = n + 1, LostMatches = n + 2, PlayedFriendlyMatches = n + 3,
                 WonFriendlyMatches = n + 4, LostFriendlyMatches = n + 5, GatheredCoins = n + 6, BohnusCompleted = n + 7,
-                CaughtBluffing = n + 8, FieldsHarvested = n + 9, HighestELOScore = highestElo, CurrentELOScore = -1
+                CaughtBluffing = n + 8, FieldsHarvested = n + 9, HighestELOScore = highestElo, CurrentELOScore = highestElo - 50
             };
         }
 
@@ -29,7 +29,8 @@ namespace BDD.Tests.Logic
                 combined.CaughtBluffing, combined.FieldsHarvested
             });
             Assert.Equal(1300, combined.HighestELOScore);
-            Assert.Equal(secondElo, combined.CurrentELOScore);
+            // The current rating is the match result's, below its highest.
+            Assert.Equal(secondElo - 50, combined.CurrentELOScore);
         }
     }
 }

@@ -1,4 +1,6 @@
+using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.BDD.AI;
+using garvoVo.Logic.BDD.AI.Neural_Network;
 using garvoVo.Logic.BDD.Model;
 using Xunit;
 
@@ -35,6 +37,19 @@ namespace BDD.Tests.Logic
 
             Assert.True(mm.Game.MetaGameInfos.GameEnded);
             Assert.Equal(2, mm.Victory.Count);
+        }
+
+        [Fact]
+        public void TrainingTheNetworkLeavesTheTargetsAsTheyWere()
+        {
+            var linear = new[] { NNNeuron.SQUASHING.LINEAR, NNNeuron.SQUASHING.LINEAR };
+            var net = new NeuralNet(true, 0, new[] { 3, 2 }, new[] { 0.1f }, linear, null, new CoreClrRandom(), false);
+            var targets = new[] { 1f, 2f };
+
+            net.train(new[] { 1f, 1f }, targets);
+            net.softTrain(new[] { 1f, 1f }, targets);
+
+            Assert.Equal(new[] { 1f, 2f }, targets);
         }
     }
 }

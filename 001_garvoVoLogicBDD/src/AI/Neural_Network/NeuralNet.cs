@@ -329,8 +329,8 @@ namespace garvoVo.Logic.BDD.AI.Neural_Network
       {
          setInputs(inData);
          refreshAll();
-         // since targets never sees diff, it is actually the diff.
-         float[] diff = targets;
+         // diff is a copy, so the caller's targets stay as they were.
+         float[] diff = (float[])targets.Clone();
          for (int i = 0; i < outputs.Length; i++)
          {
             diff[i] -= outputs[i].output;
@@ -370,8 +370,8 @@ namespace garvoVo.Logic.BDD.AI.Neural_Network
       {
          setInputs(inData);
          refreshAll();
-         // since targets never sees diff, it is actually the diff.
-         float[] diff = targets;
+         // diff is a copy, so the caller's targets stay as they were.
+         float[] diff = (float[])targets.Clone();
          for (int i = 0; i < outputs.Length; i++)
          {
             diff[i] -= outputs[i].output;

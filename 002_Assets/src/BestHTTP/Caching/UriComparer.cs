@@ -16,7 +16,9 @@ namespace BestHTTP.Caching
 
         public int GetHashCode(Uri uri)
         {
-            return uri.ToString().GetHashCode();
+            // Hashes the same parts that Equals compares, so equal URIs get equal hash codes.
+            return uri.GetComponents(UriComponents.Scheme | UriComponents.Host | UriComponents.Port | UriComponents.Path | UriComponents.Query,
+                UriFormat.SafeUnescaped).GetHashCode();
         }
     }
 }
