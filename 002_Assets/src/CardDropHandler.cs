@@ -161,6 +161,8 @@ public class CardDropHandler : MonoBehaviour,
                 }
                 CardDragHandler.draggedObject.SetGiftMarker(true);
                 CardDragHandler.draggedObject.DragTriggerDir = DragTriggerDir.None;
+                // One card is given: the drop takes no second one.
+                AcceptDrop = false;
             } else
             if( game.GamePhase == GamePhase.DrawPhase ){
                 Db.Log("DROP Stuff!!!!!! "+game.GamePhase);

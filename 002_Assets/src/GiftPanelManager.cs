@@ -349,7 +349,8 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 			Transform holder = isLocalTurn ? LocalCardHolder : RemoteCardHolder;
 
 			// Dragging is enabled only for a local human gifter, and only for cards of the gifted
-			// type in the dealt holder. LastIndex records each card's slot so it can return there.
+			// type in the dealt holder when the gifter drafted them (the turn player); any other
+			// gifter gives from the hand. LastIndex records each card's slot so it can return there.
 			if(gameData.LocalPlayers.Contains (giftingPlayerid) && !gameData.AiPlayers.Contains (giftingPlayerid)){
 				drop.AcceptDrop = true;
 				CardSlotsManager.Instance.SelectGiftPhase (giftType);
@@ -359,7 +360,7 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 
 				for (int i = 0; i < holder.childCount; i++) {
 					CardDragHandler dragHandler = holder.GetChild (i).GetComponent<CardDragHandler> ();
-					if (dragHandler.CardType == giftType) {
+					if (dragHandler.CardType == giftType && giftingPlayerid == gameData.Data.TurnPlayer) {
 						dragHandler.LastIndex = i;
 						dragHandler.HandCard = false;
 						dragHandler.DragTriggerDir = DragTriggerDir.Both;

@@ -223,6 +223,31 @@ namespace BDD.Tests.Host
         }
 
         [Fact]
+        public void TheDropTakesOneGivenCardOnly()
+        {
+            // The AI takes the ChiliBean offered from the drafted ChiliBean, ChiliBean and GreenBean.
+            string screen = Play(3, LocalGame, "drag " + Hand + "SoyBean " + Field + "0", EndTurn,
+                "click Canvas/Game/GiftPanel/Center/ChiliBean", EndTurn,
+                "drag Canvas/Game/GiftPanel/Local/Holder/ChiliBean Canvas/Game/GiftPanel/Remote/Drop",
+                "drag Canvas/Game/GiftPanel/Local/Holder/ChiliBean Canvas/Game/GiftPanel/Remote/Drop");
+            Assert.Contains("Canvas/Game/GiftPanel/Local/Holder/ChiliBean", screen);
+            Assert.Equal(new[] { BeanType.ChiliBean }, Current.Data.GiftsToPlace[Opponent.Id]);
+        }
+
+        [Fact]
+        public void APlayerWhoNamedACardGivesItFromTheHandNotFromTheDraftedGifts()
+        {
+            // Player 2 declines the BlueBean and names a GreenBean, which Player 1's drafted gifts and
+            // Player 2's hand both hold; Player 1 takes it.
+            string screen = Play(1, SameDevice, Continue, "drag " + Hand + "GardenBean " + Field + "0", EndTurn,
+                "click Canvas/Game/GiftPanel/Center/BlueBean", EndTurn, Continue,
+                "click Canvas/Game/GiftPanel/Center/GreenBean", EndTurn, Continue, EndTurn, Continue,
+                "drag Canvas/Game/GiftPanel/Local/Holder/GreenBean Canvas/Game/GiftPanel/Remote/Drop");
+            Assert.Contains("Canvas/Game/GiftPanel/Local/Holder/GreenBean", screen);
+            Assert.DoesNotContain("Canvas/Game/GiftPanel/Remote/Drop/GreenBean#2", screen);
+        }
+
+        [Fact]
         public void TheCardTheAIGivesFromItsDraftedGiftsLeavesNoGapInItsHolder()
         {
             // The AI offers a BlackEyedBean from its ChiliBean, BlackEyedBean and BlueBean.
