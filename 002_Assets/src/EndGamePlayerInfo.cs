@@ -42,9 +42,9 @@ public class EndGamePlayerInfo : MonoBehaviour
 		var elo = GameHolder.Instance.GetCurrentGameData().Data.NetworkGameInfos == null ? null :
 			GameHolder.Instance.GetCurrentGameData().Data.NetworkGameInfos.EloMatchResults;
 
-		if (elo != null && elo.Any(res => res.AccountId == player.Id))
+		var result = elo == null ? null : elo.FirstOrDefault(res => res.AccountId == player.Id);
+		if (result != null)
 		{
-			var result = elo.FirstOrDefault(res => res.AccountId == player.Id);
 			OldElo.text = result.CurrentPlayerRank.PublicRating.ToString();
 			NewElo.text = result.NewPlayerRank.PublicRating.ToString();
 			// Takes the digits after the first four characters of the rank name as the image
