@@ -94,7 +94,7 @@ namespace garvoVo.Logic.BDD.AI
             }
             for (int i = 0; i < alpha.Count(); i++)
             {
-                alpha[i] = (float)0.00005;
+                alpha[i] = 0.00005f;
             }
             // Passes layerSizes.Count()-2 because only the layers between input and output are
             // hidden.
@@ -578,8 +578,8 @@ namespace garvoVo.Logic.BDD.AI
                 // Coin difference between the players, with copper score at 0.01 as a tie-breaker.
                 // It is logged as the score already banked, so the EV target becomes the score
                 // still to come.
-                expectedScoreChange = thinkingPlayer.Coins + (float).01 * CardController.GetCopperScore(thinkingPlayer);
-                expectedScoreChange -= (adversary.Coins + (float).01 * CardController.GetCopperScore(adversary));
+                expectedScoreChange = thinkingPlayer.Coins + .01f * CardController.GetCopperScore(thinkingPlayer);
+                expectedScoreChange -= (adversary.Coins + .01f * CardController.GetCopperScore(adversary));
             }
             int evChosenMove = -999;
             double evHighValue = -9999999;
@@ -712,8 +712,8 @@ namespace garvoVo.Logic.BDD.AI
                 {
                     adversary = game.Players[game.PlayerOneID];
                 }
-                expectedScoreChange = thinkingPlayer.Coins + (float)0.01 * CardController.GetCopperScore(thinkingPlayer);
-                expectedScoreChange -= (adversary.Coins + (float)0.01 * CardController.GetCopperScore(adversary));
+                expectedScoreChange = thinkingPlayer.Coins + 0.01f * CardController.GetCopperScore(thinkingPlayer);
+                expectedScoreChange -= (adversary.Coins + 0.01f * CardController.GetCopperScore(adversary));
             }
             int falseIndex;
             if (masterIndex >= AcceptGift && masterIndex < AcceptGift + 8)
@@ -1250,9 +1250,6 @@ namespace garvoVo.Logic.BDD.AI
             int distanceFactor = 999;
             for (int i = 0; i < 3; i++)
             {
-                if (thinkingPlayer.Fields[i].Count > 0)
-                    thinkingPlayer.Fields[i].Last();
-
                 bool completeImplied = false;
                 int cardFactor;
                 if(thinkingPlayer.Fields[i].Count==0)
@@ -1278,9 +1275,6 @@ namespace garvoVo.Logic.BDD.AI
             int bestScore = 999;
             for (int i = 0; i < 3; i++)
             {
-                if (thinkingPlayer.Fields[i].Count > 0)
-                    thinkingPlayer.Fields[i].Last();
-
                 bool completeImplied = false;
                 int cardFactor;
                 if (thinkingPlayer.Fields[i].Count == 0)

@@ -117,7 +117,7 @@ namespace garvoVo.Logic.BDD.AI
                return;
             case SQUASHING.FLAT_TANH:
                // Softsign, which stays within (-1, 1): a sum of 3 gives 0.75.
-               output = sum / (float)(1.0f + Math.Abs(sum));
+               output = sum / (1.0f + Math.Abs(sum));
                return;
             case SQUASHING.EXT_TANH:
                output = 1.7159f * (float)Math.Tanh(0.666667 * sum);

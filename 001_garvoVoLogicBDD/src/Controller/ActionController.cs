@@ -283,8 +283,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteDrawBohnusAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (DrawBohnusAction)action;
-
             // Refills the bonus hand up to 3; with 3 or more cards already held the loop does not
             // run.
             var maxBohnusCount = 3 - activeplayer.BohnusCardsHand.Count;
@@ -312,8 +310,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteEndTurnAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (EndTurnAction)action;
-
             // Processing stops here until the player confirms the end of the turn; nothing further
             // is dequeued by this action.
             game.WaitingForEndTurn = true;
@@ -333,8 +329,6 @@ namespace garvoVo.Logic.BDD.Controller {
 
 
         static void ExecuteEndPhaseAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (EndPhaseAction)action;
-
             if (game.GamePhase != GamePhase.EndPhase) {
                 throw new Exception("Game not in " + GamePhase.EndPhase + " but in " + game.GamePhase);
             }
@@ -350,8 +344,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteDrawPhaseAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (DrawPhaseAction)action;
-
             if (game.GamePhase != GamePhase.DrawPhase) {
                 throw new Exception("Game not in " + GamePhase.DrawPhase + " but in " + game.GamePhase);
             }
@@ -388,8 +380,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteGiftPlantingPhaseAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (GiftPlantingPhaseAction)action;
-
             if (game.GamePhase != GamePhase.GiftPlantingPhase) {
                 throw new Exception("Game not in " + GamePhase.GiftPlantingPhase + " but in " + game.GamePhase);
             }
@@ -402,8 +392,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteGiftingPhaseAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (GiftingPhaseAction)action;
-
             if (game.GamePhase != GamePhase.GiftingPhase) {
                 throw new Exception("Game not in " + GamePhase.GiftingPhase + " but in " + game.GamePhase);
             }
@@ -514,8 +502,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteHandPlantingPhaseAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (HandPlantingPhaseAction)action;
-
             if (game.GamePhase != GamePhase.HandPlantingPhase) {
                 throw new Exception("Game not in " + GamePhase.HandPlantingPhase + " but in " + game.GamePhase);
             }
@@ -532,8 +518,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteContinueAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (ContinueAction)action;
-
             switch (game.GamePhase) {
                 case GamePhase.HandPlantingPhase:
                     // The hand planting phase can't be left before at least one card is planted.
@@ -610,8 +594,6 @@ namespace garvoVo.Logic.BDD.Controller {
         }
 
         static void ExecuteStartGameAction(BDDActionBase action, Game game, Player activeplayer, IBDDMessageManager messageManager) {
-            var castedAction = (StartGameAction)action;
-
             game.CurrentPlayer = game.PlayerOneID;
             game.TurnPlayer = game.PlayerOneID;
             game.GamePhase = GamePhase.HandPlantingPhase;

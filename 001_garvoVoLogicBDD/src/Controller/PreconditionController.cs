@@ -50,19 +50,16 @@ namespace garvoVo.Logic.BDD.Controller
 
         private static bool EvaluateBeanIsFirstInHandPrecondition(PreconditionBase precondition, Game game, Player activePlayer)
         {
-            var real = (BeanIsFirstInHandPrecondition)precondition;
             throw new NotImplementedException();
         }
 
         private static bool EvaluateCanGiftBeanPrecondition(PreconditionBase precondition, Game game, Player activePlayer)
         {
-            var real = (CanGiftBeanPrecondition)precondition;
             throw new NotImplementedException();
         }
 
         private static bool EvaluateCanPlantBeanPrecondition(PreconditionBase precondition, Game game, Player activePlayer)
         {
-            var real = (CanPlantBeanPrecondition)precondition;
             throw new NotImplementedException();
         }
     }
