@@ -215,9 +215,9 @@ namespace garvoVo.Logic.BDD.Controller
 
             var scorereports = new List<Guid>();
 
-            foreach (var pervar in list)
+            foreach (var pair in list)
             {
-                scorereports.Add(pervar.Key);
+                scorereports.Add(pair.Key);
             }
 
             messageManager.DisplayVictory(scorereports);
@@ -433,7 +433,7 @@ namespace garvoVo.Logic.BDD.Controller
             game.MetaGameInfos.GameEndDate = DateTime.UtcNow;
 
             var winnerid = game.MetaGameInfos.WinnerId;
-            var looserid = game.Players.Values.Select(player => player.Id).First(id => id != winnerid);
+            var loserid = game.Players.Values.Select(player => player.Id).First(id => id != winnerid);
 
             // The dictionary is created only if EndPhase has not filled it yet. The timeout ranks
             // overwrite any ranks already there.
@@ -442,7 +442,7 @@ namespace garvoVo.Logic.BDD.Controller
                 game.MetaGameInfos.PlayerIdRankDictionary = new Dictionary<Guid, int>();
             }
             game.MetaGameInfos.PlayerIdRankDictionary[winnerid] = 1;
-            game.MetaGameInfos.PlayerIdRankDictionary[looserid] = 0;
+            game.MetaGameInfos.PlayerIdRankDictionary[loserid] = 0;
 
             messageManager.DisplayEndGame(winner);
         }

@@ -17,7 +17,7 @@ namespace garvoVo.Logic.BDD.Controller
             }
             // Every player starts with 3 coins and manual gifting turned on. AutoGiftingPrefs
             // lists the bean types in a fixed order.
-            var play = new Player { 
+            var player = new Player { 
                 Id = playerID, 
                 Name = PlayerName, 
                 Coins = 3,
@@ -33,9 +33,9 @@ namespace garvoVo.Logic.BDD.Controller
             // Three empty fields are added, one for each entry in FieldBitSequences.
             for (var i = 0; i < 3; i++)
             {
-                play.Fields.Add(new List<BeanType>());
+                player.Fields.Add(new List<BeanType>());
             }
-            return play;
+            return player;
         }
     }
 }
