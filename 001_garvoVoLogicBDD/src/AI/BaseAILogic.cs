@@ -43,9 +43,9 @@ namespace garvoVo.Logic.BDD.AI
 			// Returns all possible gift indexes that can be offered.
 			var choices = new List<int>();
 
-			// Lists the eight gift slots not yet offered to anyone, and throws when all of them
-			// are taken.
-			for (int g = 0; g < 8; g++)
+			// Lists the gift slots, one per bean type, not yet offered to anyone, and throws when
+			// all of them are taken.
+			for (int g = 0; g < (int)BeanType.TYPEAMOUNT; g++)
 			{
 				if (game.GiftCards[g].OfferReceiver == Guid.Empty)
 				{

@@ -187,9 +187,9 @@ namespace garvoVo.Logic.BDD.Controller
 		public static List<BeanType> CreateBeanCardDeck(List<BeanCard> templates, CoreClrRandom rng)
 		{
 			var Result = new List<BeanType>();
-			foreach (var BeanCard in templates)
+			foreach (var Template in templates)
 			{
-				Result.AddRange(Enumerable.Repeat(BeanCard.BeanType, BeanCard.AmountInDeck));
+				Result.AddRange(Enumerable.Repeat(Template.BeanType, Template.AmountInDeck));
 			}
 			return Result.OrderBy(a=>rng.Next()).ToList();
 		}
@@ -305,8 +305,8 @@ namespace garvoVo.Logic.BDD.Controller
         public static List<GiftCard> CreateGiftCards()
         {
             var Result = new List<GiftCard>();
-            // One gift card for each BeanType value from 0 to 7.
-            for (int i = 0; i < 8; i++)
+            // One gift card for each BeanType value below TYPEAMOUNT.
+            for (int i = 0; i < (int)BeanType.TYPEAMOUNT; i++)
             {
                 Result.Add(new GiftCard() { BeanType = (BeanType)i });
             }
