@@ -24,7 +24,7 @@ public class BluffSignal : zfMonoBehaviourSingleton<BluffSignal> {
 
         var revolverTween = isLocal ? LocalRevolver : RemoteRevolver;
         var stickTween = isLocal ? LocalStick : RemoteStick;
-        var bannertween = isLocal ? LocalBanner : RemoteBanner;
+        var bannerTween = isLocal ? LocalBanner : RemoteBanner;
 
         // The short delay lets the current frame finish before the gift is accepted and the tweens
         // start.
@@ -34,7 +34,7 @@ public class BluffSignal : zfMonoBehaviourSingleton<BluffSignal> {
                 // Holds the revolver on screen for one second before the stick enters.
                 Run.After(1f, () => {
                     stickTween.StartTransition("Enter", () => {
-                        bannertween.StartTransition("Enter", () => {
+                        bannerTween.StartTransition("Enter", () => {
                             // The coin bluff starts once the banner is in; the HUD is refreshed
                             // after it completes so the new totals show.
                             zfMonoBehaviourSingleton<CoinManager>.Instance.Bluff(isLocal).Done(() => {
@@ -44,7 +44,7 @@ public class BluffSignal : zfMonoBehaviourSingleton<BluffSignal> {
                                 Run.After(zfMonoBehaviourSingleton<ParameterHolder>.instance.GUIMovementDuration * 4f, () => {
                                     revolverTween.StartTransition("Exit", () => {
                                         stickTween.StartTransition("Exit");
-                                        bannertween.StartTransition("Exit");
+                                        bannerTween.StartTransition("Exit");
                                         def.Resolve();
                                     });
                                 });

@@ -101,7 +101,7 @@ public class BohnusCardManager : zfMonoBehaviourSingleton<BohnusCardManager> {
 
         Db.Log("Highlight Trigger " + bohnusCard.SequenceTotalLength);
         //Highlight trigger
-        zfMonoBehaviourSingleton<Assets.Scripts.GameScreen.MainGameScreenManager>.Instance.GetplantingField(fieldPlayerId).HighlightBohnusTrigger(fieldindex, cardonfieldindex, bohnusCard.SequenceTotalLength).Done(() => {
+        zfMonoBehaviourSingleton<Assets.Scripts.GameScreen.MainGameScreenManager>.Instance.GetPlantingField(fieldPlayerId).HighlightBohnusTrigger(fieldindex, cardonfieldindex, bohnusCard.SequenceTotalLength).Done(() => {
             def.Resolve();
         });
 

@@ -171,7 +171,7 @@ public class CardDragHandler : MonoBehaviour,
         // The card would otherwise sit under the pointer and block raycasts to the drop slots
         // beneath it.
         GetComponent<Image>().raycastTarget = false;
-        GameData<Game, Player, Statistics> carrier = GameHolder.Instance.GetCurrentGameData();
+        GameData<Game, Player, Statistics> gameData = GameHolder.Instance.GetCurrentGameData();
         // Rotation is tweened to the nearer upright: for example, an angle of 350 goes to 360
         // rather than spinning back to 0.
         Vector3 targetAngles = startAngles.z > 180 ? Vector3.forward*360f : Vector3.zero;
@@ -181,26 +181,26 @@ public class CardDragHandler : MonoBehaviour,
             .localEulerAngles(targetAngles)
         );
         SoundManager.Instance.Play("CardPickup");
-        if( carrier.Data.GamePhase == GamePhase.GiftPlantingPhase )
+        if( gameData.Data.GamePhase == GamePhase.GiftPlantingPhase )
         {
             // With two local players, the current player's field is found by sorted-guid order and
             // the opponent's field is disabled. With one local player, field 0 is the local
             // player's field and field 1 is disabled.
-            if( carrier.LocalPlayers.Count == 2 )
+            if( gameData.LocalPlayers.Count == 2 )
             {
-                MainGameScreenManager.Instance.PlantingFieldManagers[carrier.Data.PlayerGuidsSorted.IndexOf(carrier.Data.CurrentPlayer)].HandPlantingInteraction(
-                    carrier.Data.Players[carrier.Data.CurrentPlayer],
-                    carrier.Data.GiftsToPlace[carrier.Data.CurrentPlayer][CardIndex] );
-                Guid otherPlayer = carrier.Data.PlayerOneID;
-                if( otherPlayer == carrier.Data.CurrentPlayer )
-                    otherPlayer = carrier.Data.PlayerTwoID;
-                MainGameScreenManager.Instance.PlantingFieldManagers[carrier.Data.PlayerGuidsSorted.IndexOf(otherPlayer)].DisableHandPlant();
+                MainGameScreenManager.Instance.PlantingFieldManagers[gameData.Data.PlayerGuidsSorted.IndexOf(gameData.Data.CurrentPlayer)].HandPlantingInteraction(
+                    gameData.Data.Players[gameData.Data.CurrentPlayer],
+                    gameData.Data.GiftsToPlace[gameData.Data.CurrentPlayer][CardIndex] );
+                Guid otherPlayer = gameData.Data.PlayerOneID;
+                if( otherPlayer == gameData.Data.CurrentPlayer )
+                    otherPlayer = gameData.Data.PlayerTwoID;
+                MainGameScreenManager.Instance.PlantingFieldManagers[gameData.Data.PlayerGuidsSorted.IndexOf(otherPlayer)].DisableHandPlant();
             }
-            else if( carrier.LocalPlayers.Count == 1 )
+            else if( gameData.LocalPlayers.Count == 1 )
             {
                 MainGameScreenManager.Instance.PlantingFieldManagers[0].HandPlantingInteraction(
-                    carrier.Data.Players[carrier.Data.CurrentPlayer],
-                    carrier.Data.GiftsToPlace[carrier.Data.CurrentPlayer][CardIndex] );
+                    gameData.Data.Players[gameData.Data.CurrentPlayer],
+                    gameData.Data.GiftsToPlace[gameData.Data.CurrentPlayer][CardIndex] );
                 MainGameScreenManager.Instance.PlantingFieldManagers[1].DisableHandPlant();
             }
         }

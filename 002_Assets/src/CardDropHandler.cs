@@ -181,7 +181,7 @@ public class CardDropHandler : MonoBehaviour,
 
         if( HarvestDragManager.draggedObject != null )
         {
-            GameData<Game, Player, Statistics> carrier = GameHolder.Instance.GetCurrentGameData();
+            GameData<Game, Player, Statistics> gameData = GameHolder.Instance.GetCurrentGameData();
             //MainGameScreenManager instance for tutorial prerequisites
             if( MainGameScreenManager.Instance.InTutorial ){
                 if( (MainGameScreenManager.Instance.TutorialStep!=27) || (Index !=0) ){
@@ -193,7 +193,7 @@ public class CardDropHandler : MonoBehaviour,
             if(GiftDrop) return;
             if( GameHolder.Instance.GetCurrentGameData().LocalPlayers.Count == 1 && !Manager.isLocal ) return;
             if( GameHolder.Instance.GetCurrentGameData().LocalPlayers.Count == 2 && 
-                Manager.isLocal != (carrier.Data.CurrentPlayer == carrier.Data.PlayerOneID) ) return;
+                Manager.isLocal != (gameData.Data.CurrentPlayer == gameData.Data.PlayerOneID) ) return;
             // The gold preview is worked out only where the safe rule allows; otherwise the
             // preview shows 0.
             int gold = Manager.CheckSafeRule(Index)?GetGoldPreview():0;
@@ -207,7 +207,7 @@ public class CardDropHandler : MonoBehaviour,
         highlight = false;
         if( HarvestDragManager.draggedObject != null )
         {
-            GameData<Game, Player, Statistics> carrier = GameHolder.Instance.GetCurrentGameData();
+            GameData<Game, Player, Statistics> gameData = GameHolder.Instance.GetCurrentGameData();
             //MainGameScreenManager instance for tutorial prerequisites
             if( MainGameScreenManager.Instance.InTutorial ){
                 if( (MainGameScreenManager.Instance.TutorialStep!=27) || (Index !=0) ){
@@ -219,7 +219,7 @@ public class CardDropHandler : MonoBehaviour,
             if(GiftDrop) return;
             if( GameHolder.Instance.GetCurrentGameData().LocalPlayers.Count == 1 && !Manager.isLocal ) return;
             if( GameHolder.Instance.GetCurrentGameData().LocalPlayers.Count == 2 && 
-                Manager.isLocal != (carrier.Data.CurrentPlayer == carrier.Data.PlayerOneID) ) return;
+                Manager.isLocal != (gameData.Data.CurrentPlayer == gameData.Data.PlayerOneID) ) return;
             if( Index >= 0 ) 
                 HarvestDragManager.draggedObject.HidePreview();
         }
@@ -230,20 +230,20 @@ public class CardDropHandler : MonoBehaviour,
     /// opponent from the local player list, falling back to player one and player two.
     /// </summary>
     public int GetGoldPreview(){
-        GameData<Game, Player, Statistics> carrier = GameHolder.Instance.GetCurrentGameData();
-        Player thisPlayer = carrier.Data.Players[carrier.Data.PlayerOneID];
-        if( carrier.LocalPlayers.Count > 0 )
-            thisPlayer = carrier.Data.Players[carrier.LocalPlayers[0]];
-        Player otherPlayer = carrier.Data.Players[carrier.Data.PlayerTwoID];
+        GameData<Game, Player, Statistics> gameData = GameHolder.Instance.GetCurrentGameData();
+        Player thisPlayer = gameData.Data.Players[gameData.Data.PlayerOneID];
+        if( gameData.LocalPlayers.Count > 0 )
+            thisPlayer = gameData.Data.Players[gameData.LocalPlayers[0]];
+        Player otherPlayer = gameData.Data.Players[gameData.Data.PlayerTwoID];
         // With two local players, the first local player is dropped in favour of player one, so
         // isLocal means player one in hot-seat play.
-        if( carrier.LocalPlayers.Count > 1 )
-            thisPlayer = carrier.Data.Players[carrier.Data.PlayerOneID];
-        else if( carrier.LocalPlayers.Count>0 && carrier.LocalPlayers[0] == carrier.Data.PlayerTwoID )
-            otherPlayer = carrier.Data.Players[carrier.Data.PlayerOneID];
+        if( gameData.LocalPlayers.Count > 1 )
+            thisPlayer = gameData.Data.Players[gameData.Data.PlayerOneID];
+        else if( gameData.LocalPlayers.Count>0 && gameData.LocalPlayers[0] == gameData.Data.PlayerTwoID )
+            otherPlayer = gameData.Data.Players[gameData.Data.PlayerOneID];
         if( Manager != null ){
-            Player field = Manager.isLocal ? thisPlayer : otherPlayer;
-            return CardController.EvaluateField(Index, field, carrier.Data, MessageManager.Instance, true );
+            Player fieldOwner = Manager.isLocal ? thisPlayer : otherPlayer;
+            return CardController.EvaluateField(Index, fieldOwner, gameData.Data, MessageManager.Instance, true );
         }
         return 0;
     }

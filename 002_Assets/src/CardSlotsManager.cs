@@ -223,7 +223,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
         }
         // Normal-slot indices continue after the active cards, so the offset is the active slot's
         // child count.
-        int tmpindexinherit = ActiveCardSlot.childCount;
+        int activeCardCount = ActiveCardSlot.childCount;
 
         //Make the normal card choosable
         for (int i = 0; i < CardSlot.childCount; i++)
@@ -231,7 +231,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
             CardDragHandler drag = CardSlot.GetChild(i).GetComponent<CardDragHandler>();
             if (drag.CardType == giftType)
             {
-                int lastIndex = CardSlot.childCount - 1 - i + tmpindexinherit;
+                int lastIndex = CardSlot.childCount - 1 - i + activeCardCount;
 
                 drag.LastIndex = lastIndex;
                 drag.HandCard = true;

@@ -50,10 +50,10 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
 
         // First throws if every player key equals the winner's guid, so a game with a single
         // player cannot end this way.
-        var looserId = game.Players.Keys.First(guid => guid != game.PlayerGuidsSorted[winnerid]);
+        var loserId = game.Players.Keys.First(guid => guid != game.PlayerGuidsSorted[winnerid]);
 
         // The end is shown as the loser surrendering, not through DisplayEndGame.
-        TryDisplay(new DisplaySurrenderCommand(looserId, gameid));
+        TryDisplay(new DisplaySurrenderCommand(loserId, gameid));
     }
 
     public void DisplayRequestEndTurn(Guid playerId)

@@ -32,7 +32,7 @@ public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>
     public void StartTutorial1() {
         // Only the exact German language name gets the German rules; every other language falls
         // back to the English file.
-        Action a = () => {
+        Action openRules = () => {
             if (LocalizationManager.CurrentLanguage == "German (Germany)")
                 Application.OpenURL("https://downloads.example/content/download.php?group=rule&file=01658-DE-Rule-duel.pdf&title=01658-DE-Rule-duel.pdf");
             else
@@ -42,8 +42,8 @@ public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>
         // The rules open only after the parental lock is passed when it is both used and on;
         // otherwise they open at once.
         if (zfMonoBehaviourSingleton<ParameterHolder>.Instance.UseParentalLock && zfMonoBehaviourSingleton<ParameterHolder>.Instance.ParentalLockOn)
-            zfMonoBehaviourSingleton<ParentalLockManager>.Instance.Init(a);
+            zfMonoBehaviourSingleton<ParentalLockManager>.Instance.Init(openRules);
         else
-            a();
+            openRules();
     }
 }

@@ -39,7 +39,7 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
         OwnGoldAnimator.gameObject.transform.localScale = Vector3.one;
     }
 
-    public void Show(int tutorialstep, int totalsteps, bool block, bool ute, string possuufix = "") {
+    public void Show(int tutorialstep, int totalsteps, bool block, bool ute, string suffix = "") {
         // Stored inverted: a step shown with block true leaves the blocker up and lets Clicked
         // advance, while false ignores clicks on the panel.
         this.block = !block;
@@ -61,7 +61,7 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
             Content.text = ScriptLocalization.Get(locastring);
             zfMonoBehaviourSingleton<TopPanelManager>.Instance.SetTutorialState((tutorialstep + 1) + "/" + totalsteps);
             Shown = true;
-            tweener.StartTransition("Enter" + possuufix);
+            tweener.StartTransition("Enter" + suffix);
         });
     }
 

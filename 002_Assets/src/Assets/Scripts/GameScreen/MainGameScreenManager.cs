@@ -126,7 +126,7 @@ namespace Assets.Scripts.GameScreen
 		/// field 1. This needs at least one local player, because LocalPlayers[0] is read
 		/// unguarded.
 		/// </summary>
-		public PlantingFieldManager GetplantingField(Guid playerID)
+		public PlantingFieldManager GetPlantingField(Guid playerID)
 		{
 			var data = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 
@@ -183,7 +183,7 @@ namespace Assets.Scripts.GameScreen
 		}
 
 		/// <summary>
-		/// Rebuilds the whole HUD from the current game data. Unlike GetplantingField, this also
+		/// Rebuilds the whole HUD from the current game data. Unlike GetPlantingField, this also
 		/// works with no local players, such as an AI-only or spectated game, and then shows player
 		/// one on the left.
 		/// </summary>
@@ -652,10 +652,10 @@ namespace Assets.Scripts.GameScreen
 
 				var json = JsonHelper.Serialize(LastStadium);
 
-            	const string guid = "/games";
-				Directory.Create(guid);
+            	const string folder = "/games";
+				Directory.Create(folder);
 
-				File.WriteText(@guid + "/" + LastStadium.Id + ".gam", json);
+				File.WriteText(folder + "/" + LastStadium.Id + ".gam", json);
 
 			}
 			catch (Exception ex)
@@ -985,7 +985,7 @@ namespace Assets.Scripts.GameScreen
 		}
 
 		/// <summary>
-		/// True when the player is drawn on the left, using the same rule as GetplantingField. It
+		/// True when the player is drawn on the left, using the same rule as GetPlantingField. It
 		/// needs at least one local player.
 		/// </summary>
 		public bool IsLeftPlayer(Guid playerId)

@@ -11,17 +11,17 @@ namespace Assets.Scripts.Commands.Display
     /// </summary>
     public class DisplayEndGameCommand : ICommand
     {
-        private Guid winnterId;
+        private Guid winnerId;
 
         public DisplayEndGameCommand(Guid pId)
         {
-            this.winnterId = pId;
+            this.winnerId = pId;
         }
 
         public Promise<Exception> Execute()
         {
             Deferred<Exception> def = new Deferred<Exception>();
-            GameOverScreen.Instance.GameOver(winnterId).Done(() =>
+            GameOverScreen.Instance.GameOver(winnerId).Done(() =>
             {
                 MainGameScreenManager.Instance.UpdateHUDInfos()
                     .Done(() => { def.Resolve(); });

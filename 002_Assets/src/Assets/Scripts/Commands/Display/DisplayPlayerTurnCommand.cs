@@ -50,11 +50,11 @@ namespace Assets.Scripts.Commands.Display
             // Local co-op means a TWO_ON_ONE game with more than one local player. In that case
             // the banner is shown in every phase, not only in PLANTING_PHASE_1, but not once the
             // game has ended: its fields are already scored and emptied in the data.
-            bool isLocal = data.Data.MetaGameInfos.GameType ==
+            bool hotSeat = data.Data.MetaGameInfos.GameType ==
                            garvoVo.BaseLogic.BaseModel.GameType.TWOPLAYERSAMEDEVICE
                            && data.LocalPlayers.Count > 1 && data.Data.GamePhase != GamePhase.EndPhase;
 
-            if (isLocal)
+            if (hotSeat)
             {
                 LastPlayerId = data.Data.CurrentPlayer;
                 NewTurnOverlay.Instance.NewTurn(
