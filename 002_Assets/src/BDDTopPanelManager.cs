@@ -23,8 +23,8 @@ public class BDDTopPanelManager : TopPanelManager {
             case GameState.GameEnded:
             case GameState.Calculation:
             case GameState.Skip: {
-                zfMonoBehaviourSingleton<YesNoActionPanelManager>.@Instance.Init(
-                    ScriptLocalization.@Get("Really Menu"),
+                zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(
+                    ScriptLocalization.Get("Really Menu"),
                     () => {
                         MessageManager.Instance.RequestBackToMenu(false);
                     },
@@ -33,9 +33,9 @@ public class BDDTopPanelManager : TopPanelManager {
                 break;
             }
             case GameState.InMenu: {
-                zfMonoBehaviourSingleton<YesNoActionPanelManager>.@Instance.Init(
-                    ScriptLocalization.@Get("Really quit"),
-                    Application.@Quit,
+                zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(
+                    ScriptLocalization.Get("Really quit"),
+                    Application.Quit,
                     () => {},
                     false, false, false, false);
                 break;
@@ -70,7 +70,7 @@ public class BDDTopPanelManager : TopPanelManager {
                     }
 
                     if (timeLeft.TotalMilliseconds < 0.0) {
-                        timer.text = ScriptLocalization.@Get("Out of Time");
+                        timer.text = ScriptLocalization.Get("Out of Time");
 
                         GameData<Game, Player, Statistics> gameData;
                         gameData = GameHolderBase<Game, Player, Statistics>.Instance.Games[GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid];

@@ -36,7 +36,7 @@ public class BezierMover : zfMonoBehaviourSingleton<BezierMover> {
         // landed.
         Run.After(1, () => TrashMan.despawn(fx));
 
-        for (var i = 0; i < (coinAmount); i++) {
+        for (var i = 0; i < coinAmount; i++) {
 			Vector3 controlPos = GetCirclePoint(startTarget.position, Radius, i / (float)coinAmount);
 			var prop = TrashMan.spawn(Coin, startTarget.position);
 			prop.transform.SetParent(startTarget);
@@ -47,7 +47,7 @@ public class BezierMover : zfMonoBehaviourSingleton<BezierMover> {
 			Run.After(time, () => StartCoroutine(Move(prop.transform, startTarget, controlPos, coinEndTarget, coinAction)));
 		}
 
-        for (var i = 0; i < (pennyAmount); i++) {
+        for (var i = 0; i < pennyAmount; i++) {
             Vector3 controlPos = GetCirclePoint(startTarget.position, Radius, i / (float)pennyAmount);
             var prop = TrashMan.spawn(Penny, startTarget.position);
             prop.transform.SetParent(startTarget);

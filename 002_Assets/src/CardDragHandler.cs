@@ -227,14 +227,14 @@ public class CardDragHandler : MonoBehaviour,
             // example, 350 becomes -10.
             if( startAngles.z > 180 ) startAngles = Vector3.forward *( startAngles.z - 360f );
 
-            Go.to(transform.transform, ParameterHolder.Instance.GUIMovementDuration,
+            Go.to(transform, ParameterHolder.Instance.GUIMovementDuration,
                 new GoTweenConfig()
                 .position(startPosition)
                 .localEulerAngles(startAngles)
                 .onComplete((AbstractGoTween tween)=> {
                     // The card is reparented only after the tween ends, so it stays on the
                     // movement layer while flying back.
-                    transform.transform.SetParent(startParentTransform);
+                    transform.SetParent(startParentTransform);
                     transform.SetSiblingIndex(startIndex);
                     transform.GetComponent<CardDragHandler>().DragTriggerDir = DragTriggerDir.Both;
                     DragState = DragState.Waiting;

@@ -287,7 +287,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
                                    card.transform.localScale = Vector3.zero;
                                    card.transform.SetAsFirstSibling();
 
-                                   card.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -(100);
+                                   card.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -100;
                                    card.GetComponent<CardDragHandler>().SetGiftMarker(false);
                                    RearrangeCards();
                                });
@@ -319,7 +319,7 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
                                    card.transform.localScale = Vector3.zero;
                                    card.transform.SetAsFirstSibling();
 
-                                   card.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -(100);
+                                   card.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -100;
 
                                    RearrangeBohnusCards();
                                });

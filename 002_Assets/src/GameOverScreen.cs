@@ -34,7 +34,7 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
         var def = new Deferred();
         // A stored ShowRate of 3 marks that the player already rated, which hides the button for
         // good.
-        RateButton.gameObject.SetActive((PlayerPrefs.GetInt("ShowRate", 1) == 3) ? false : true);
+        RateButton.gameObject.SetActive(PlayerPrefs.GetInt("ShowRate", 1) != 3);
         var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 
         // Replay and archive handling apply to the two BDD game types and to the games the server holds.

@@ -190,7 +190,7 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 		// Runs after the deal movement finishes. A reload or a phase already in progress resolves
 		// at once; otherwise the resolve waits for the centre panel's Enter transition. In every
 		// case the gift phase is marked as in progress afterwards.
-		Run.After (GameParameters.Instance.GUIMovementDuration + 0.0f, () => {
+		Run.After (GameParameters.Instance.GUIMovementDuration, () => {
 			if(reload){
 				def.Resolve();
 			}else if (!giftPhaseInProgress) {
@@ -562,7 +562,7 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 		else
 			LocalCardTweener.StartTransition ("Enter");
 
-		Run.After (GameParameters.Instance.GUIMovementDuration + 0.0f, () => {
+		Run.After (GameParameters.Instance.GUIMovementDuration, () => {
 			// Read before DragSuccess reparents the card. After that move its origin can no longer
 			// be told.
 			bool rearrangeHolder = card.parent == LocalCardHolder || card.parent == RemoteCardHolder;

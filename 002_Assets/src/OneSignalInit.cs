@@ -80,7 +80,7 @@ public class OneSignalInit : MonoBehaviour
                         });
                     garvoVoGameBDDHub hub = MessageManager.GameHub;
                     var sig = new GameSignal();
-                    ((garvoVo.BaseLogic.garvoVoMessaging.Signals.garvoVoBaseSignal<GameSignal>)sig).GameId = gameid;
+                    sig.GameId = gameid;
 
                     hub.Game(sig).Done(reply =>
                     {

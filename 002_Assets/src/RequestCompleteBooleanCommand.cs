@@ -29,7 +29,7 @@ public class RequestCompleteBooleanCommand : ICommand
 	{
 		this.playerId = playerId;
 		this.boolean = boolean;
-		this.signal.Boolean = (boolean);
+		this.signal.Boolean = boolean;
 	}
 
 	public string MessageAsString()
@@ -49,7 +49,7 @@ public class RequestCompleteBooleanCommand : ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// Resolved before the display call, so a display exception is caught but cannot reject

@@ -31,8 +31,8 @@ public class RequestCompleteInteger2Command : ICommand
 		this.playerId = playerId;
 		this.integer = integer;
 		this.integer2 = integer2;
-		this.signal.Integer = (integer);
-		this.signal.Integer2 = (integer2);
+		this.signal.Integer = integer;
+		this.signal.Integer2 = integer2;
 	}
 
 	public string MessageAsString()
@@ -52,7 +52,7 @@ public class RequestCompleteInteger2Command : ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// The promise is already resolved here, so a failure in the display call below is

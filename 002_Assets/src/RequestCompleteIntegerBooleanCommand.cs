@@ -29,8 +29,8 @@ public class RequestCompleteIntegerBooleanCommand : ICommand
 		this.playerId = playerId;
 		this.integer = integer;
 		this.boolean = boolean;
-		this.signal.Integer = (integer);
-		this.signal.Boolean = (boolean);
+		this.signal.Integer = integer;
+		this.signal.Boolean = boolean;
 	}
 
 	public string MessageAsString()
@@ -50,7 +50,7 @@ public class RequestCompleteIntegerBooleanCommand : ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// Resolving before the display means display errors cannot reach the caller through

@@ -29,7 +29,7 @@ public class RequestCompleteIntegerCommand : ICommand
 	{
 		this.playerId = playerId;
 		this.integer = integer;
-		this.signal.Integer = (integer);
+		this.signal.Integer = integer;
 	}
 
 	public string MessageAsString()
@@ -50,7 +50,7 @@ public class RequestCompleteIntegerCommand : ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// Resolved before the display call, so its errors are swallowed rather than rejecting

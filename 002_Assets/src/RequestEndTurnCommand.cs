@@ -43,9 +43,9 @@ public class RequestEndTurnCommand : ICommand
 				this.signal = new EndTurnSignal
 				{
 					GameId = GameHolder.Instance.CurrentGameGuid,
-					Signals = new List<IddNetSignal>(MessageManager.@_.QueuedServerMessages)
+					Signals = new List<IddNetSignal>(MessageManager._.QueuedServerMessages)
 				};
-				MessageManager.@_.QueuedServerMessages.Clear();
+				MessageManager._.QueuedServerMessages.Clear();
 				// The promise follows the server reply, while the display below runs at once
 				// without waiting for it.
 				MessageManager.GameHub.EndTurn(signal).Done(() => def.Resolve()).Fail(() => def.Reject());

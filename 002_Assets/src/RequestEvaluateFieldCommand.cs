@@ -29,7 +29,7 @@ public class RequestEvaluateFieldCommand : ICommand
 	{
 		this.playerId = playerId;
 		this.fieldIndex = fieldIndex;
-		this.signal.FieldIndex = (fieldIndex);
+		this.signal.FieldIndex = fieldIndex;
 	}
 
 	public string MessageAsString()
@@ -49,7 +49,7 @@ public class RequestEvaluateFieldCommand : ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// Display errors after this resolve cannot reject the promise.

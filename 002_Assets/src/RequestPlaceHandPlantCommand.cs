@@ -28,7 +28,7 @@ public class RequestPlaceHandPlantCommand: ICommand
 	{
 		this.playerId = playerId;
 		this.index = index;
-		this.signal.Index = (index);
+		this.signal.Index = index;
 	}
 
 	public string MessageAsString()
@@ -48,7 +48,7 @@ public class RequestPlaceHandPlantCommand: ICommand
 			{
 				if (game.LocalPlayers.Contains(playerId))
 				{
-					MessageManager.@_.QueuedServerMessages.Add(this.signal);
+					MessageManager._.QueuedServerMessages.Add(this.signal);
 				}
 			}
 			// Resolved before the display call, so display failures are only caught, never

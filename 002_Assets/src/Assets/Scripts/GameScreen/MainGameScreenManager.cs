@@ -305,7 +305,7 @@ namespace Assets.Scripts.GameScreen
 
 				PlantingFieldManagers [1].UpdateData (data.Data.Players [data.Data.PlayerTwoID]);
 
-				this.remoteTempScore = data.Data.Players[data.Data.PlayerTwoID].Coins * 100 + CardController.GetCopperScore(data.Data.Players[data.Data.PlayerTwoID]);;
+				this.remoteTempScore = data.Data.Players[data.Data.PlayerTwoID].Coins * 100 + CardController.GetCopperScore(data.Data.Players[data.Data.PlayerTwoID]);
 				ScoreTexts [1].text = (this.remoteTempScore / 100).ToString ();
 				CopperTexts [1].text = (this.remoteTempScore % 100).ToString ();
 
@@ -484,7 +484,7 @@ namespace Assets.Scripts.GameScreen
 		/// </summary>
 		float CalculateViewPortHeight()
 		{
-			float scaleHeight = ((float)Scale.referenceResolution.x / Screen.width);
+			float scaleHeight = (Scale.referenceResolution.x / Screen.width);
 			return Screen.height * scaleHeight;
 		}
 
