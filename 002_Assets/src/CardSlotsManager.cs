@@ -33,7 +33,6 @@ public class CardSlotsManager : zfMonoBehaviourSingleton<CardSlotsManager>
 
         lastPlayerID = player.Id;
 
-        var gameData = GameHolder.Instance.GetCurrentGameData(); // hole das aktuelle Spiel
         DrawCards(player.Hand).Done(
             delegate {
                 DrawBohnusCards(player.BohnusCardsHand)

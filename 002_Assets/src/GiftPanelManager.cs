@@ -539,13 +539,11 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 
 		Deferred def = new Deferred ();
 
-		GameData<Game, Player, Statistics> gameData = GameHolderBase<Game,Player,Statistics>.Instance.GetCurrentGameData();
 		bool isLocalTurn = IsLeftTurn ();
 
 		Db.Log ("---- ADD GIFT ----" + isLocalTurn.ToString());
 
 		Transform targetHolder = isLocalTurn ? RemoteGiftDrop.transform : LocalGiftDrop.transform;
-		Vector2 posAndRotation = CalculatePositionsAndRotations (1, isLocalTurn) [0];
 
 
 		// With no card given, a new one is spawned for a remote or AI gift.

@@ -101,7 +101,6 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 	{
         Db.Log("UPDAAAAAATE GIFTS!!!!");
 
-		float[] FanPositions = GetPositions(cards.Count);
 		Vector3[] CardFan = GetCardFan(cards.Count);
 
 		Clear();
@@ -213,7 +212,6 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
             return def.Promise();
         }
 
-		float[] CardPositions = GetPositions(cardstoplace.Count);
 		Vector3[] CardFan = GetCardFan(cardstoplace.Count);
 
         Db.Log("----SAVE---");
@@ -330,8 +328,6 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 	public Promises.Promise AddGiftToField(BeanType cardType, int fieldIndex, Guid playerId)
 	{
 		Promises.Deferred def = new Promises.Deferred();
-
-		GameData<Game, Player, Statistics> currentGame = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 
 		PlantingFieldManager plantingField = MainGameScreenManager.Instance.IsLeftPlayer(playerId) ? MainGameScreenManager.instance.PlantingFieldManagers[0] : MainGameScreenManager.instance.PlantingFieldManagers[1];
 
@@ -516,7 +512,6 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
         }
         else
         {
-            float[] FanPositions = GetPositions(content.childCount);
             Vector3[] CardFan = GetCardFan(content.childCount);
 
             for (int i = 0; i < content.childCount; i++)

@@ -186,9 +186,7 @@ public class PlantingFieldManager : MonoBehaviour
 
     public void HandPlantingInteraction(Player player, BeanType cardType = BeanType.None)
     {
-        var currentGame = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
-
-        // Without a hand card and no explicit type, NOBEAN is tested against the fields; an
+        // Without a hand card and no explicit type, BeanType.None is tested against the fields; an
         // explicit type overrides the hand's first card.
         var playCard = cardType;
         if (player.Hand.Count > 0)

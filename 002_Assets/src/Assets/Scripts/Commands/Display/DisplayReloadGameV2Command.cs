@@ -50,21 +50,18 @@ namespace Assets.Scripts.Commands.Display
             BDDAdditionalData addData = 
                 (BDDAdditionalData)game.NetworkGameInfos.AdditionalGameData;
 
-            Game game2 = GameLogicController.CreateNewGame(
+            return GameLogicController.CreateNewGame(
                 game.MetaGameInfos.GameType, game.Id, 
                 (int)game.MetaGameInfos.TimeForTurn.TotalMinutes, 
                 game.PlayerGuidsSorted.Select(id => new garvoVo.BaseLogic.MatchMaking.PlayerIdNamePic { Id = id, Name = game.Players[id].Name, ImageUrl = game.Players[id].ImageUrl }).ToList(), 
                 addData.RandomSeed);
-
-            return game2;
         }
 
         protected override void StartGame(Game game)
         {
             // The dummy message manager means the start produces no display messages, presumably
             // because replayed actions are meant to rebuild the state.
-            var controller = new GameLogicController();
-            controller.StartGame(game, 
+            new GameLogicController().StartGame(game, 
                 new BDDDummyMessageManager());
         }
 
