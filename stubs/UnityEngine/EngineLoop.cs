@@ -135,8 +135,7 @@ namespace UnityEngine
                 MethodInfo focus = FindMessage(behaviour.GetType(), "OnApplicationFocus", false);
                 if (focus != null && focus.GetParameters().Length == 1 && IsRunning(behaviour))
                 {
-                    MonoBehaviour receiver = behaviour;
-                    Guard(() => focus.Invoke(receiver, new object[] { false }));
+                    Guard(() => focus.Invoke(behaviour, new object[] { false }));
                 }
             }
             foreach (MonoBehaviour behaviour in Behaviours(live))

@@ -174,12 +174,11 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
             ClearEntries(ReplaysList);
             foreach (var replay in replays)
             {
-                GameReplayData data = replay;
-                AddEntry(ReplaysList, "Replay", data.GameId.ToString(), () =>
+                AddEntry(ReplaysList, "Replay", replay.GameId.ToString(), () =>
                     zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", () =>
                     {
                         HidePanels();
-                        zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReplayGame(data);
+                        zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayReplayGame(replay);
                     }));
             }
         });
