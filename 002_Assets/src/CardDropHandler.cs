@@ -14,8 +14,8 @@ public class CardDropHandler : MonoBehaviour,
     IDropHandler, IPointerEnterHandler, IPointerExitHandler {
 
     /// <summary>
-    /// Index -1 marks the slot handled as discard in the Actions phase, and the slot a ribboned
-    /// card may not enter.
+    /// Index -1 marks the slot handled as discard in the gift planting and draw phases, and the
+    /// slot a ribboned card may not enter.
     /// </summary>
     public int Index;
     public bool AcceptDrop;

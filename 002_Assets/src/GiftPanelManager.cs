@@ -458,10 +458,10 @@ public class GiftPanelManager : zfMonoBehaviourSingleton<GiftPanelManager> {
 
 	public void GiftSelected(int gifttype){
 		if (MainGameScreenManager.Instance.InTutorial) {
-			// During the tutorial only type 3 at step 17 and type 5 at step 22 are accepted. Every
-			// other pick is ignored.
-			if (MainGameScreenManager.Instance.TutorialStep != 17 || gifttype != 3) {
-				if (MainGameScreenManager.Instance.TutorialStep != 22 || gifttype != 5) {
+			// During the tutorial only the soy bean at step 17 and the stink bean at step 22 are
+			// accepted. Every other pick is ignored.
+			if (MainGameScreenManager.Instance.TutorialStep != 17 || gifttype != (int)BeanType.SoyBean) {
+				if (MainGameScreenManager.Instance.TutorialStep != 22 || gifttype != (int)BeanType.StinkBean) {
 					return;
 				}
 			}

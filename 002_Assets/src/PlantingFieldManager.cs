@@ -271,7 +271,7 @@ public class PlantingFieldManager : MonoBehaviour
 
     public bool EvaluateFieldClicked(int index)
     {
-        // Fields can only be evaluated in the hand-planting or main phase.
+        // Fields can only be evaluated in the hand-planting or gift-planting phase.
         if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.HandPlantingPhase &&
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.GamePhase != GamePhase.GiftPlantingPhase)
         {

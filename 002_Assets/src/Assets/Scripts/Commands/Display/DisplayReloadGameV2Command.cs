@@ -171,7 +171,7 @@ namespace Assets.Scripts.Commands.Display
                 }
                 else
                 {
-                    // Neither game over, a pending action, nor PLANTING_PHASE_1 applies, so the
+                    // Neither game over, a pending action, nor HandPlantingPhase applies, so the
                     // reload fails.
                     throw new Exception("Don't know where to start from");
                 }

@@ -42,14 +42,14 @@ namespace Assets.Scripts.Commands.Display
             // while AlwaysAI is set.
             if ((gameData.IsLocal && gameData.AiPlayers.Contains(this.playerId)) || (AIHolder.Instance.AlwaysAI && gameData.LocalPlayers.Contains(this.playerId)))
             {
-                // In the tutorial the AI gives scripted answers. Step 19 declines and answers 6;
+                // In the tutorial the AI gives scripted answers. Step 19 declines and offers the chili bean;
                 // step 22 accepts. Any other step resolves without acting.
                 if (MainGameScreenManager.Instance.InTutorial)
                 {
                     if (MainGameScreenManager.Instance.TutorialStep == 19)
                     {
                         MessageManager.Instance.RequestCompleteBoolean(playerId, false);
-                        MessageManager.Instance.RequestCompleteInteger(playerId, 6);
+                        MessageManager.Instance.RequestCompleteInteger(playerId, (int)BeanType.ChiliBean);
                         MessageManager.Instance.RequestEndTurn(playerId);
                     }
 
