@@ -19,8 +19,6 @@ public class OneSignalInit : MonoBehaviour
          HandleNotificationOpened(HandleNotificationOpened).EndInit();
     }
 
-    static OneSignal.NotificationOpened rm;
-
     /// <summary>
     /// Shared between the loading-blocker cancel button and the reply callback; reset on each
     /// opened notification.
