@@ -61,8 +61,8 @@ namespace garvoVo.Logic.BDD.AI
           else
           {
               List<int> evaluationChoices = BaseAILogic.GetAllEvaluationChoices(game, playerId);
-              // When no gift card can be planted, a field is evaluated instead, presumably to free
-              // space; the evaluation list must not be empty.
+              // When no gift card can be planted, a field is evaluated instead to free space;
+              // the evaluation list must not be empty.
               messageManager.RequestEvaluateField(playerId, evaluationChoices[game.Random.Next(evaluationChoices.Count)]);
           }
       }
