@@ -321,8 +321,8 @@ public class GiftsToPlaceManager : zfMonoBehaviourSingleton<GiftsToPlaceManager>
 	}
 
 	/// <summary>
-	/// Waits two movement durations before looking for the card, presumably so earlier fan
-	/// animations have finished. The first fan card with a matching type is used; duplicates of a
+	/// Waits two movement durations before looking for the card, so that earlier fan animations
+	/// have finished. The first fan card with a matching type is used; duplicates of a
 	/// type are taken from the left.
 	/// </summary>
 	public Promises.Promise AddGiftToField(BeanType cardType, int fieldIndex, Guid playerId)

@@ -59,8 +59,8 @@ namespace Assets.Scripts.Commands.Display
 
         protected override void StartGame(Game game)
         {
-            // The dummy message manager means the start produces no display messages, presumably
-            // because replayed actions are meant to rebuild the state.
+            // The start goes to a dummy message manager, so it shows nothing: the replayed messages
+            // rebuild the state.
             new GameLogicController().StartGame(game, 
                 new BDDDummyMessageManager());
         }
