@@ -1076,8 +1076,8 @@ namespace garvoVo.Logic.BDD.AI
         /// <summary>
         /// Returns -999 for an empty field, and for a one-card field unless every field holds
         /// exactly one card. Otherwise the penalty is (-8-8*payout)*(3-difficulty): a payout of 2
-        /// at difficulty 2 gives -24. Top payouts (4, or 3 for the garden bean) cost nothing, and a nearby
-        /// bohnus adds -12/-6/-3.
+        /// at difficulty 2 gives -24. Top payouts (4, or 3 for the garden bean) cost nothing, and a
+        /// nearby bohnus adds -12/-6/-3.
         /// </summary>
         private int harvestPenalty(Player player, Game game, int fieldIndex)
         {

@@ -47,9 +47,9 @@ namespace Assets.Scripts.Commands.Display
                 id = data.Data.PlayerOneID;
             }
 
-            // Local co-op means a TWOPLAYERSAMEDEVICE game with more than one local player. In that case
-            // the banner is shown in every phase, not only in HandPlantingPhase, but not once the
-            // game has ended: its fields are already scored and emptied in the data.
+            // Local co-op means a TWOPLAYERSAMEDEVICE game with more than one local player. In that
+            // case the banner is shown in every phase, not only in HandPlantingPhase, but not once
+            // the game has ended: its fields are already scored and emptied in the data.
             bool hotSeat = data.Data.MetaGameInfos.GameType ==
                            garvoVo.BaseLogic.BaseModel.GameType.TWOPLAYERSAMEDEVICE
                            && data.LocalPlayers.Count > 1 && data.Data.GamePhase != GamePhase.EndPhase;

@@ -42,8 +42,8 @@ namespace Assets.Scripts.Commands.Display
             // while AlwaysAI is set.
             if ((gameData.IsLocal && gameData.AiPlayers.Contains(this.playerId)) || (AIHolder.Instance.AlwaysAI && gameData.LocalPlayers.Contains(this.playerId)))
             {
-                // In the tutorial the AI gives scripted answers. Step 19 declines and offers the chili bean;
-                // step 22 accepts. Any other step resolves without acting.
+                // In the tutorial the AI gives scripted answers. Step 19 declines and offers the chili
+                // bean; step 22 accepts. Any other step resolves without acting.
                 if (MainGameScreenManager.Instance.InTutorial)
                 {
                     if (MainGameScreenManager.Instance.TutorialStep == 19)
